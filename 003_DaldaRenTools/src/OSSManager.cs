@@ -1,0 +1,9 @@
+namespace DaldaRen.Tools
+{
+    public class OSSManager
+    {
+        public OSSManager()
+        {
+        }
+    }
+}
