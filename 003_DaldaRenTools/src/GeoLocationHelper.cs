@@ -181,7 +181,7 @@ namespace DaldaRen.Tools
             Single longitude = (Single)values[0];
             Single latitude = (Single)values[1];
             
-            return GeoHelper.GetLocationStringFormat(new GeoLocation(latitude,longitude,0));
+            return GeoHelper.GetLocationStringFormat(new GeoLocation(longitude,latitude,0));
            
         }
 

@@ -9,6 +9,7 @@ namespace DaldaRen.Tools
         {
             // Every item starts with its own status: NotInstalled and OK.
             _statu = new LUCItemStatu();
+            _statu.PropertyChanged += new PropertyChangedEventHandler(_statu_PropertyChanged);
         }
 
         LUCItemStatu _statu = null;

@@ -6,7 +6,7 @@ using System.ComponentModel;
 namespace DaldaRen.Tools
 {
     [Serializable]
-    public class SerialPortConfiguration
+    public class SerialPortConfiguration : INotifyPropertyChanged
     {
         #region Properties
         /// <summary>

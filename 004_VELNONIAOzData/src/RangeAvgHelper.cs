@@ -5,10 +5,8 @@ namespace VELNONIA.OzData
 {
     public static class RangeAvgHelper
     {
-        public static void GetRange(RangeAvgItem[] ranges, int[] lenArr, float[] resArr)
+        public static void GetRange(RangeAvgItem[] ranges, out int[] lenArr, out float[] resArr)
         {
-            // lenArr and resArr are passed by value, so the new arrays assigned here are not seen
-            // by the caller.
             lenArr = new int[ranges.Length];
             resArr = new float[ranges.Length];
             for (int i = 0; i < ranges.Length; i++)
