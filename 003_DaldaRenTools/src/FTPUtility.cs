@@ -134,14 +134,12 @@ namespace DaldaRen.Tools
 
         public string[] GetFileList(string path)
         {
-            // The listing URIs carry no port, so the default FTP port is used whatever FTPPort
-            // holds.
-            return GetFileList("ftp://" + _ftpIP + "/" + path, WebRequestMethods.Ftp.ListDirectory);
+            return GetFileList("ftp://" + _ftpIP + ":" + _ftpPort + "/" + path, WebRequestMethods.Ftp.ListDirectory);
         }
 
         public string[] GetFileList()
         {
-            return GetFileList("ftp://" + _ftpIP + "/", WebRequestMethods.Ftp.ListDirectory);
+            return GetFileList("ftp://" + _ftpIP + ":" + _ftpPort + "/", WebRequestMethods.Ftp.ListDirectory);
         }
 
         /// <summary>
@@ -369,8 +367,8 @@ namespace DaldaRen.Tools
 
 
         /// <summary>
-        /// Only the name part of filename is used, so the size is looked up in the server root on
-        /// the default port. Returns 0 on any failure, which looks the same as an empty file.
+        /// Only the name part of filename is used, so the size is looked up in the server root.
+        /// Returns 0 on any failure, which looks the same as an empty file.
         /// </summary>
         public long GetFileSize(string filename)
         {
@@ -379,7 +377,7 @@ namespace DaldaRen.Tools
             {
                 FileInfo fileInf = new FileInfo(filename);
 
-                String uriString = "ftp://" + _ftpIP +"/" + fileInf.Name;
+                String uriString = "ftp://" + _ftpIP + ":" + _ftpPort + "/" + fileInf.Name;
                 Connect(uriString);
 
                 _objReqFtp.Method = WebRequestMethods.Ftp.GetFileSize;
@@ -437,12 +435,12 @@ namespace DaldaRen.Tools
         /// </summary>
         public string[] GetFilesDetailList()
         {
-            return GetFileList("ftp://" + _ftpIP + "/", WebRequestMethods.Ftp.ListDirectoryDetails);
+            return GetFileList("ftp://" + _ftpIP + ":" + _ftpPort + "/", WebRequestMethods.Ftp.ListDirectoryDetails);
         }
 
         public string[] GetFilesDetailList(string path)
         {
-            return GetFileList("ftp://" + _ftpIP + "/" + path, WebRequestMethods.Ftp.ListDirectoryDetails);
+            return GetFileList("ftp://" + _ftpIP + ":" + _ftpPort + "/" + path, WebRequestMethods.Ftp.ListDirectoryDetails);
         }
 
         private   string _path = string.Empty;
