@@ -13,7 +13,7 @@ namespace VELNONIA.DataVisualBuilder
     /// <summary>
     /// A selectable measurement type for the type picker; exclusive items get a different template.
     /// </summary>
-    internal class VisualDataTypeItem
+    internal class VisualDataTypeItem : INotifyPropertyChanged
     {
         private string _name;
         public event System.EventHandler IsSelectedChanged;
@@ -57,9 +57,7 @@ namespace VELNONIA.DataVisualBuilder
             {
                 if ( _isSelected != value) {
                     _isSelected = value;
-                    // The notification names "Selected", not "IsSelected", so bindings to
-                    // IsSelected are not refreshed by this event.
-                    NotifyPropertyChanged ( "Selected" );
+                    NotifyPropertyChanged ( "IsSelected" );
                     if ( IsSelectedChanged != null )
                         IsSelectedChanged( this , new EventArgs() );
                 }

@@ -294,18 +294,18 @@ namespace VELNONIA.DataVisualBuilder
             double xValue = dt.ToPlotValue();
             switch (projection)
             {
-                case GraphProjection.Vertical_Height:
+                case GraphProjection.Horizontal:
                     for (int i = 0; i < heatmapData.Points.Length; i++)
                         heatmapData.Points[i] = new Point(xValue, (i + 1) * dz);
                     break;
-                case GraphProjection.Slant_Height:
+                case GraphProjection.Vertical:
                     // The slant range step is projected to height by sin(pitch), with pitch in
                     // degrees. Example: dz 10 at 30° gives a step of 5.
                     double newDz = dz * Math.Sin(pitch * Math.PI / 180);
                     for (int i = 0; i < heatmapData.Points.Length; i++)
                         heatmapData.Points[i] = new Point(xValue, (i + 1) * newDz);
                     break;
-                case GraphProjection.Horizon_Distance:
+                case GraphProjection.Slope:
                     // The horizontal distance uses cos(pitch); at 90° the step is about 0, so all
                     // rows collapse near Y 0.
                     newDz = dz * Math.Cos(pitch * Math.PI / 180);
@@ -364,18 +364,18 @@ namespace VELNONIA.DataVisualBuilder
             double xValue = dt.ToPlotValue();
             switch (projection)
             {
-                case GraphProjection.Vertical_Height:
+                case GraphProjection.Horizontal:
                     for (int i = 0; i < heatmapData.Points.Length; i++)
                         heatmapData.Points[i] = new Point(xValue, ds[i]);
                     break;
-                case GraphProjection.Slant_Height:
+                case GraphProjection.Vertical:
                     // This is the same sin/cos projection as the fixed-step overload, applied to
                     // each given distance instead of to a step.
                     double oldDz = Math.Sin(pitch * Math.PI / 180);
                     for (int i = 0; i < heatmapData.Points.Length; i++)
                         heatmapData.Points[i] = new Point(xValue, ds[i] * oldDz);
                     break;
-                case GraphProjection.Horizon_Distance:
+                case GraphProjection.Slope:
                     oldDz = Math.Cos(pitch * Math.PI / 180);
                     for (int i = 0; i < heatmapData.Points.Length; i++)
                         heatmapData.Points[i] = new Point(xValue, ds[i] * oldDz);

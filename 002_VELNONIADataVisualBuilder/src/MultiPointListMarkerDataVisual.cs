@@ -50,8 +50,8 @@ namespace VELNONIA.DataVisualBuilder
                     plot.Children.Add ( _graphs[ i ] );
                 }
             }
-            // Unlike the single-series visuals, this subscribes on every InitGraph call, so
-            // calling it twice without RemoveGraph makes the handler run twice per cursor move.
+            // Unsubscribing first keeps one handler however often InitGraph is called.
+            plot.VerticalCursor.ValueChanged -= VerticalCursor_ValueChanged;
             plot.VerticalCursor.ValueChanged += VerticalCursor_ValueChanged;
         }
 

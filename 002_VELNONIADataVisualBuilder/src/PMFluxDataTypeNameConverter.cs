@@ -23,34 +23,34 @@ namespace VELNONIA.DataVisualBuilder
                 case FluxAlgrithm.None:
                     sTypeName = "无";
                     break;
-                case FluxAlgrithm.ChARaw:
+                case FluxAlgrithm.A:
                     sTypeName = Resources.txtARaw;
                     break;
-                case FluxAlgrithm.ChBRaw:
+                case FluxAlgrithm.B:
                     sTypeName = Resources.txtBRaw; 
                     break;
-                case FluxAlgrithm.AerosolOptictalDepth:
+                case FluxAlgrithm.AerosolOpdeth:
                     sTypeName = Resources.txtAerosolOpdeth;
                     break;
-                case FluxAlgrithm.BottomNoiseFilter:
+                case FluxAlgrithm.Bottomnb:
                     sTypeName = Resources.txtBottomnb;
                     break;
-                case FluxAlgrithm.ChAPr2:
+                case FluxAlgrithm.ChAPR2:
                     sTypeName = Resources.txtChAPR2;
                     break;
-                case FluxAlgrithm.ChBPr2:
+                case FluxAlgrithm.ChBPR2:
                     sTypeName = Resources.txtChBPR2;
                     break;
-                case FluxAlgrithm.DepolarizationRatio:
+                case FluxAlgrithm.DepolariztionRatio:
                     sTypeName = Resources.txtDepolariztionRatio;
                     break;
-                case FluxAlgrithm.Pbl:
+                case FluxAlgrithm.PBL:
                     sTypeName = Resources.txtPBL;
                     break;
                 case FluxAlgrithm.PM10:
                     sTypeName = Resources.txtPM10;
                     break;
-                case FluxAlgrithm.Pm25:
+                case FluxAlgrithm.PM2dot5:
                     sTypeName = Resources.txtPM2Dot5;
                     break;
                 case FluxAlgrithm.ExtinctionOfDust:
@@ -65,7 +65,7 @@ namespace VELNONIA.DataVisualBuilder
                 case FluxAlgrithm.AerosolExtCoeff:
                     sTypeName = Resources.txtAerosolExtCoeff;
                     break;
-                case FluxAlgrithm.BackCoeff:
+                case FluxAlgrithm.BackScattering:
                     sTypeName = Resources.txtBackCoeff;
                     break;
                 case FluxAlgrithm.AerosolBackCoeff:
@@ -74,17 +74,17 @@ namespace VELNONIA.DataVisualBuilder
                 case FluxAlgrithm.Visibility:
                     sTypeName = Resources.txtVisibility;
                     break;
-                case FluxAlgrithm.Channel_A_SNR:
+                case FluxAlgrithm.ChASNR:
                     sTypeName = Resources.txtChASNR;
                     break;
-                case FluxAlgrithm.Channel_B_SNR:
+                case FluxAlgrithm.ChBSNR:
                     sTypeName = Resources.txtChBSNR;
                     break;
                 case FluxAlgrithm.TotalPRDerivative:
                     sTypeName = Resources.txtTotalPRDerivative;
                     break;
                 // RPrf is shown with the txtrMax resource text rather than a name built from RPrf.
-                case FluxAlgrithm.RPrf:
+                case FluxAlgrithm.RMax:
                     sTypeName = Resources.txtrMax;
                     break;
                 case FluxAlgrithm.WindBarb:
@@ -96,11 +96,11 @@ namespace VELNONIA.DataVisualBuilder
                 case FluxAlgrithm.WindDirection:
                     sTypeName = Resources.txtWindDirection;
                     break;
-                case FluxAlgrithm.PM10_Flux:
+                case FluxAlgrithm.PM10Flux:
                 case FluxAlgrithm.PM10_Flux_Uncalibrate:
                     sTypeName = Resources.txtPM10Flux;
                     break;
-                case FluxAlgrithm.PM25_Flux:
+                case FluxAlgrithm.PM2dot5Flux:
                 case FluxAlgrithm.PM25_Flux_Uncalibrate:
                     sTypeName = Resources.txtPM2dot5Flux;
                     break;
@@ -117,31 +117,31 @@ namespace VELNONIA.DataVisualBuilder
             switch (method)
             {
                 case FluxAlgrithm.None: break;
-                case FluxAlgrithm.ChARaw:
+                case FluxAlgrithm.A:
                     // Raw channel "units" are just the channel letter, so the axis label
                     // identifies the channel.
                     sUnit = "A";
                     break;
-                case FluxAlgrithm.ChBRaw:
+                case FluxAlgrithm.B:
                     sUnit = "B";
                     break;
-                case FluxAlgrithm.AerosolOptictalDepth:
+                case FluxAlgrithm.AerosolOpdeth:
                     sUnit = "";
                     break;
-                case FluxAlgrithm.BottomNoiseFilter:
+                case FluxAlgrithm.Bottomnb:
                 // Bottom noise filter and PBL share the same height unit.
-                case FluxAlgrithm.Pbl:
+                case FluxAlgrithm.PBL:
                     sUnit = "M";
                     break;
-                case FluxAlgrithm.ChAPr2:
-                case FluxAlgrithm.ChBPr2:
+                case FluxAlgrithm.ChAPR2:
+                case FluxAlgrithm.ChBPR2:
                     sUnit = "counts∙km²/µJ∙µs";
                     break;
-                case FluxAlgrithm.DepolarizationRatio:
+                case FluxAlgrithm.DepolariztionRatio:
                     sUnit = "";
                     break;
                 case FluxAlgrithm.PM10:
-                case FluxAlgrithm.Pm25:
+                case FluxAlgrithm.PM2dot5:
                     sUnit = "µg/m³";
                     break;
                 case FluxAlgrithm.ExtinctionOfDust:
@@ -162,9 +162,9 @@ namespace VELNONIA.DataVisualBuilder
                     sUnit = "°";
                     break;
                 // All four flux variants, calibrated or not, report the same unit.
-                case FluxAlgrithm.PM10_Flux:
+                case FluxAlgrithm.PM10Flux:
                 case FluxAlgrithm.PM10_Flux_Uncalibrate: 
-                case FluxAlgrithm.PM25_Flux:
+                case FluxAlgrithm.PM2dot5Flux:
                 case FluxAlgrithm.PM25_Flux_Uncalibrate:
                     sUnit = "µg/m²∙s";
                     break;

@@ -25,10 +25,10 @@ namespace VELNONIA.DataVisualBuilder
                     // localized resources.
                     ret = "无";
                     break;
-                case Algrithm.ARaw:
+                case Algrithm.A:
                     ret = Properties.Resources.txtARaw;
                     break;
-                case Algrithm.BRaw:
+                case Algrithm.B:
                     ret = Properties.Resources.txtBRaw;
                     break;
                 case Algrithm.AerosolOpdeth:
@@ -53,7 +53,7 @@ namespace VELNONIA.DataVisualBuilder
                 case Algrithm.PM10:
                     ret = Properties.Resources.txtPM10;
                     break;
-                case Algrithm.PM2Dot5:
+                case Algrithm.PM2dot5:
                     ret = Properties.Resources.txtPM2Dot5;
                     break;
 
@@ -70,7 +70,7 @@ namespace VELNONIA.DataVisualBuilder
                     ret = Properties.Resources.txtAerosolExtCoeff;
                     break;
 
-                case Algrithm.BackCoeff:
+                case Algrithm.BackScattering:
                     ret = Properties.Resources.txtBackCoeff;
                     break;
                 case Algrithm.AerosolBackCoeff:
@@ -88,7 +88,7 @@ namespace VELNONIA.DataVisualBuilder
                 case Algrithm.TotalPRDerivative:
                     ret = Properties.Resources.txtTotalPRDerivative;
                     break;
-                case Algrithm.rMax:
+                case Algrithm.RMax:
                     ret = Properties.Resources.txtrMax;
                     break;
                 case Algrithm.LnPr2:
@@ -107,10 +107,10 @@ namespace VELNONIA.DataVisualBuilder
             {
                 case Algrithm.None:
                     break;
-                case Algrithm.ARaw:
+                case Algrithm.A:
                     ret = "A";
                     break;
-                case Algrithm.BRaw:
+                case Algrithm.B:
                     ret = "B";
                     break;
                 case Algrithm.AerosolOpdeth:
@@ -130,7 +130,7 @@ namespace VELNONIA.DataVisualBuilder
                     break;
 
                 case Algrithm.PM10:
-                case Algrithm.PM2Dot5:
+                case Algrithm.PM2dot5:
                     ret = "µg/m³";
                     break;
 

@@ -209,10 +209,12 @@ namespace DaldaRen.Tools
         PM2dot5Flux = 33554432,
         PM10Flux = 67108864,
         PM2dot5FluxInout = 134217728,
-        /// <summary>
-        /// The highest bit used is 2^28; an int enum has room up to 2^30 before the sign bit.
-        /// </summary>
         PM10FluxInout = 268435456,
+        /// <summary>
+        /// The highest bit used is 2^30, the last one an int enum has before the sign bit.
+        /// </summary>
+        PM10_Flux_Uncalibrate = 536870912,
+        PM25_Flux_Uncalibrate = 1073741824,
     }
 
     public enum ActiveStates
@@ -325,6 +327,7 @@ namespace DaldaRen.Tools
     {
         None,
         Vertical,
-        Horizontal
+        Horizontal,
+        Slope
     }
 }
