@@ -60,7 +60,7 @@ namespace DaldaRen.ElteTor
 
 			// Transmission is always requested on top of the first chart's choice, so the
 			// atmospheric-transmission chart has data even when the user picks nothing else.
-			this.SelectedAlgrithms = this._plot1.SelectedAlgrithms | Algrithm.AtmoTrans;
+			this.SelectedAlgrithms = this._plot1.SelectedAlgrithms | Algrithm.AtmoTransmittance;
 		}
 
 		public override void OnRawDatasChanged()
@@ -162,7 +162,7 @@ namespace DaldaRen.ElteTor
 			Algrithm oldAlgrithm = this.SelectedAlgrithms;
 			// The requested set is recomputed from the first chart each time rather than edited
 			// incrementally, so transmission can never be dropped from it.
-			this.SelectedAlgrithms = this._plot1.SelectedAlgrithms | Algrithm.AtmoTrans;
+			this.SelectedAlgrithms = this._plot1.SelectedAlgrithms | Algrithm.AtmoTransmittance;
 
 			// Listeners are notified only on a real change; toggling transmission alone on the
 			// first chart leaves the combined set unchanged.

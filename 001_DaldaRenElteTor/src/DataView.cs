@@ -334,7 +334,7 @@ namespace DaldaRen.ElteTor
 
         void OnDownloadingProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            OnLoadingProgressChanged(e.Progress);
+            OnLoadingProgressChanged(e.ProgressPercentage);
         }
 
         void OnLoadDataBegin(object sender, EventArgs e)

@@ -18,7 +18,7 @@ namespace DaldaRen.ElteTor
             {
                 switch ((DetectMode)value)
                 {
-                    case DetectMode.Fix:
+                    case DetectMode.Fixed:
                         text = Properties.Resources.DetectMode_Fix;
                         break;
                     case DetectMode.Scan:

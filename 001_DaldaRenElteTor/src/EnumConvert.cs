@@ -43,78 +43,78 @@ namespace DaldaRen.ElteTor
                 case Algrithm.None:
                     title = "无";
                     break;
-                case Algrithm.IntensityOfRRaw:
+                case Algrithm.A:
                     title = Resources.txtARaw;
                     break;
-                case Algrithm.IntensityOfRRaw2:
+                case Algrithm.B:
                     title = Resources.txtBRaw;
                     break;
-                case Algrithm.AOD_Aerosol:
+                case Algrithm.AerosolOpdeth:
                     title = Resources.txtAerosolOpdeth;
                     break;
-                case Algrithm.Nb:
+                case Algrithm.Bottomnb:
                     title = Resources.txtBottomnb;
                     break;
-                case Algrithm.AverageOfRRaw:
+                case Algrithm.ChAPR2:
                     title = Resources.txtChAPR2;
                     break;
-                case Algrithm.AverageOfRRaw2:
+                case Algrithm.ChBPR2:
                     title = Resources.txtChBPR2;
                     break;
-                case Algrithm.Delta:
+                case Algrithm.DepolariztionRatio:
                     title = Resources.txtDepolariztionRatio;
                     break;
-                case Algrithm.Boundarylayer:
+                case Algrithm.PBL:
                     title = Resources.txtPBL;
                     break;
-                case Algrithm.PM:
+                case Algrithm.PM10:
                     title = Resources.txtPM10;
                     break;
                 // XiongMei maps to the PM2.5 title, while PM maps to the PM10 title.
-                case Algrithm.XiongMei:
+                case Algrithm.PM2dot5:
                     title = Resources.txtPM2Dot5;
                     break;
-                case Algrithm.Extinctionofdust:
+                case Algrithm.ExtinctionOfDust:
                     title = Resources.txtExtinctionOfDust;
                     break;
-                case Algrithm.Extinctionofsphere:
+                case Algrithm.ExtinctionOfSphere:
                     title = Resources.txtExtinctionOfSphere;
                     break;
-                case Algrithm.ExtinctionCoeff:
+                case Algrithm.ExtCoeff:
                     title = Resources.txtExtCoeff;
                     break;
-                case Algrithm.ExtinctionCoeff_Aerosol:
+                case Algrithm.AerosolExtCoeff:
                     title = Resources.txtAerosolExtCoeff;
                     break;
-                case Algrithm.BackCoeff:
+                case Algrithm.BackScattering:
                     title = Resources.txtBackCoeff;
                     break;
-                case Algrithm.BackCoeff_Aerosol:
+                case Algrithm.AerosolBackCoeff:
                     title = Resources.txtAerosolBackCoeff;
                     break;
                 case Algrithm.Visibility:
                     title = Resources.txtVisibility;
                     break;
-                case Algrithm.SignalNoiseRatio:
+                case Algrithm.ChASNR:
                     title = Resources.txtChASNR;
                     break;
-                case Algrithm.SignalNoiseRatio2:
+                case Algrithm.ChBSNR:
                     title = Resources.txtChBSNR;
                     break;
-                case Algrithm.TotalPrDerivative:
+                case Algrithm.TotalPRDerivative:
                     title = Resources.txtTotalPRDerivative;
                     break;
-                case Algrithm.Rmax:
+                case Algrithm.RMax:
                     title = Resources.txtrMax;
                     break;
                 // Both channels share one title, so Lnln_R_R and Lnln_R_R2 display identically.
-                case Algrithm.Lnln_R_R:
+                case Algrithm.LnPr2:
                     title = Resources.txtLnPr2;
                     break;
-                case Algrithm.Lnln_R_R2:
+                case Algrithm.LnPr2Reverse:
                     title = Resources.txtLnPr2;
                     break;
-                case Algrithm.HorizelExtCoeff:
+                case Algrithm.HorExtCoeff:
                     title = Resources.txtHorExtCoeff;
                     break;
                 case Algrithm.HorExtCoeffParams:
@@ -136,44 +136,44 @@ namespace DaldaRen.ElteTor
             {
                 case Algrithm.None:
                     break;
-                case Algrithm.IntensityOfRRaw:
+                case Algrithm.A:
                     unit = "A";
                     break;
-                case Algrithm.IntensityOfRRaw2:
+                case Algrithm.B:
                     unit = "B";
                     break;
-                case Algrithm.AOD_Aerosol:
+                case Algrithm.AerosolOpdeth:
                     unit = "";
                     break;
-                case Algrithm.Nb:
+                case Algrithm.Bottomnb:
                 // Nb and Boundarylayer share the same unit string.
-                case Algrithm.Boundarylayer:
+                case Algrithm.PBL:
                     unit = "M";
                     break;
-                case Algrithm.AverageOfRRaw:
-                case Algrithm.AverageOfRRaw2:
+                case Algrithm.ChAPR2:
+                case Algrithm.ChBPR2:
                     unit = "counts∙km²/µJ∙µs";
                     break;
-                case Algrithm.Delta:
+                case Algrithm.DepolariztionRatio:
                     unit = "";
                     break;
-                case Algrithm.PM:
-                case Algrithm.XiongMei:
+                case Algrithm.PM10:
+                case Algrithm.PM2dot5:
                     unit = "µg/m³";
                     break;
-                case Algrithm.Extinctionofdust:
+                case Algrithm.ExtinctionOfDust:
                 // All extinction-type outputs share the per-kilometre unit.
-                case Algrithm.Extinctionofsphere:
-                case Algrithm.ExtinctionCoeff:
-                case Algrithm.ExtinctionCoeff_Aerosol:
-                case Algrithm.HorizelExtCoeff:
+                case Algrithm.ExtinctionOfSphere:
+                case Algrithm.ExtCoeff:
+                case Algrithm.AerosolExtCoeff:
+                case Algrithm.HorExtCoeff:
                     unit = "1/km";
                     break;
                 case Algrithm.Visibility:
                     unit = "km";
                     break;
-                case Algrithm.Lnln_R_R:
-                case Algrithm.Lnln_R_R2:
+                case Algrithm.LnPr2:
+                case Algrithm.LnPr2Reverse:
                     unit = "Ln(counts∙km²/µJ∙µs)";
                     break;
                     
@@ -213,19 +213,19 @@ namespace DaldaRen.ElteTor
                 case XError.OK:
                     errorString = Resources.Error_OK;
                     break;
-                case XError.Unkonwn:
+                case XError.UnkonwnException:
                     errorString = Resources.Error_UnkonwnException;
                     break;
-                case XError.RemoterNotExsit:
+                case XError.RemoterNotExists:
                     errorString = Resources.Error_RemoterNotExists;
                     break;
-                case XError.RemoterAlreadyExsit:
+                case XError.RemoterAlreadyExists:
                     errorString = Resources.Error_RemoterAlreadyExists;
                     break;
                 case XError.Unreachable:
                     errorString = Resources.Error_Unreachable;
                     break;
-                case XError.DBException:
+                case XError.DBError:
                     errorString = Resources.Error_DBError;
                     break;
                 case XError.IDNotMatch:
@@ -252,13 +252,13 @@ namespace DaldaRen.ElteTor
                 case XError.DurationTooShort:
                     errorString = Resources.Error_DurationTooShort;
                     break;
-                case XError.ChanelAParameterWrong:
+                case XError.WrongChanelAParameter:
                     errorString = Resources.Error_WrongChanelAParameter;
                     break;
-                case XError.ChanelBParameterWrong:
+                case XError.WrongChanelBParameter:
                     errorString = Resources.Error_WrongChanelBParameter;
                     break;
-                case XError.ChanelTriggerParameterWrong:
+                case XError.WrongChangelTriggerParameter:
                     errorString = Resources.Error_WrongChangelTriggerParameter;
                     break;
                 case XError.DeviceNotFound:
@@ -273,10 +273,10 @@ namespace DaldaRen.ElteTor
                 case XError.SetupFailed:
                     errorString = Resources.Error_SetupFailed;
                     break;
-                case XError.InputPortWrong:
+                case XError.WrongInputPort:
                     errorString = Resources.Error_WrongInputPort;
                     break;
-                case XError.OutputPortWrong:
+                case XError.WrongOutputPort:
                     errorString = Resources.Error_WrongOutputPort;
                     break;
                 case XError.SetRelayTimeout:

@@ -79,7 +79,7 @@ namespace DaldaRen.ElteTor {
 
             foreach (var algrithm in algorithms) {
                 var cb = new CheckBox();
-                cb.Content = algrithm.GetAlgrithmStringName();
+                cb.Content = AlgrithmNameConverter.GetAlgrithmStringName(algrithm);
                 cb.HorizontalContentAlignment = HorizontalAlignment.Center;
                 cb.Tag = algrithm;
                 // Algrithm is used as a flag set, so a box starts checked when its flag is present

@@ -7,16 +7,9 @@ using DaldaRen.Tools;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using Microsoft.Research.DynamicDataDisplay.Charts.Axes;
-using Microsoft.Research.DynamicDataDisplay.DataSources.EnumerableDataSource;
 using Microsoft.Research.DynamicDataDisplay.Filters;
-using Microsoft.Research.DynamicDataDisplay.Maps;
 using Microsoft.Research.DynamicDataDisplay.ViewportRestrictions;
-using ESRI.ArcGIS.Client;
-using DaldaRen.Lidar2.LayerProperties;
-using DataLoader.Common;
-using DataLoader;
 using System.Data.Linq;
-using DaldaRen.ElteTor.Settings;
 
 namespace DaldaRen.ElteTor
 {

@@ -44,7 +44,7 @@ namespace DaldaRen.ElteTor
         /// A status not yet assigned shows as Unknown.
         /// </summary>
         public static readonly DependencyProperty StatuProperty =
-            DependencyProperty.Register("Statu", typeof(ItemStatu), typeof(LUCItemStatuControl), new FrameworkPropertyMetadata(ItemStatu.Unknown));
+            DependencyProperty.Register("Statu", typeof(ItemStatu), typeof(LUCItemStatuControl), new FrameworkPropertyMetadata(ItemStatu.NotInstalled));
 
     }
 }

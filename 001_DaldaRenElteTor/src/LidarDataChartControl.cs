@@ -11,6 +11,7 @@ using Microsoft.Research.DynamicDataDisplay.Charts;
 using Microsoft.Research.DynamicDataDisplay;
 using System.Collections.ObjectModel;
 using Microsoft.Research.DynamicDataDisplay.ViewportRestrictions;
+using Microsoft.Research.DynamicDataDisplay.Common.Auxiliary;
 using DaldaRen.Controls.WPF;
 using Microsoft.Win32;
 using System.Data.Linq;
@@ -312,7 +313,7 @@ namespace DaldaRen.ElteTor
         }
 
         public static readonly DependencyProperty ProjectionProperty = DependencyProperty.Register("Projection", typeof(GraphProjection), typeof(LidarDataChartControl),
-            new UIPropertyMetadata(GraphProjection.SlantRange, OnProjectionPropertyChanged));
+            new UIPropertyMetadata(GraphProjection.Horizontal, OnProjectionPropertyChanged));
 
         public GraphProjection Projection
         {
@@ -337,15 +338,15 @@ namespace DaldaRen.ElteTor
 
             switch (projection)
             {
-                case GraphProjection.SlantRange:
+                case GraphProjection.Horizontal:
                     txtMainPlotVerticalAxis.Text = "距离";
                     txtCurvePlotVerticalAxis.Text = "距离";
                     break;
-                case GraphProjection.GroundRange:
+                case GraphProjection.Slope:
                     txtMainPlotVerticalAxis.Text = "地面距离";
                     txtCurvePlotVerticalAxis.Text = "地面距离";
                     break;
-                case GraphProjection.Height:
+                case GraphProjection.Vertical:
                     txtMainPlotVerticalAxis.Text = "高度";
                     txtCurvePlotVerticalAxis.Text = "高度";
                     break;

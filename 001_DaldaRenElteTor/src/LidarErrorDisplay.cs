@@ -16,7 +16,7 @@ namespace DaldaRen.ElteTor
         {
         }
         public static readonly DependencyProperty ErrorProperty = DependencyProperty.Register("Error", typeof(XError), typeof(LidarErrorDisplay),
-            new FrameworkPropertyMetadata(XError.无, OnErrorPropertyChanged));
+            new FrameworkPropertyMetadata(XError.OK, OnErrorPropertyChanged));
         static LidarErrorDisplay()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(LidarErrorDisplay), new FrameworkPropertyMetadata(typeof(LidarErrorDisplay)));
@@ -44,7 +44,7 @@ namespace DaldaRen.ElteTor
         {
             // Only the one value counts as no error. Every other XError value shows the Error
             // state.
-            if (Error == XError.无)
+            if (Error == XError.OK)
             {
                 VisualStateManager.GoToState(this, "NoError", true);
             }

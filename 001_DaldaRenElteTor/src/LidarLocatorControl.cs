@@ -54,7 +54,7 @@ namespace DaldaRen.ElteTor
         public static readonly DependencyProperty LocationProperty = DependencyProperty.Register("Location", typeof(GeoLocation), typeof(LidarLocatorControl),
             new FrameworkPropertyMetadata(null, OnLocationPropertyChanged));
         public static readonly DependencyProperty RemoterStateProperty = DependencyProperty.Register("RemoterState", typeof(RemoterState), typeof(LidarLocatorControl),
-            new FrameworkPropertyMetadata(RemoterState.无, OnRemoterStatePropertyChanged));
+            new FrameworkPropertyMetadata(RemoterState.OffLine, OnRemoterStatePropertyChanged));
         public static readonly DependencyProperty RunningStateProperty = DependencyProperty.Register("RunningState", typeof(LUCItemStatu), typeof(LidarLocatorControl),
             new FrameworkPropertyMetadata(null, OnRunningStatePropertyChanged));
         /// <summary>
@@ -86,7 +86,7 @@ namespace DaldaRen.ElteTor
         public static readonly DependencyProperty DetectingRangeProperty = DependencyProperty.Register("DetectingRange", typeof(double), typeof(LidarLocatorControl),
             new FrameworkPropertyMetadata((double)30000));
         public static readonly DependencyProperty DetectModeProperty = DependencyProperty.Register("DetectMode", typeof(DetectMode), typeof(LidarLocatorControl),
-            new FrameworkPropertyMetadata(DetectMode.锁定, OnDetectModePropertyChanged));
+            new FrameworkPropertyMetadata(DetectMode.Fixed, OnDetectModePropertyChanged));
         public static readonly DependencyProperty LidarNameProperty = DependencyProperty.Register("LidarName", typeof(string), typeof(LidarLocatorControl),
             new FrameworkPropertyMetadata(null));
         /// <summary>
@@ -155,8 +155,8 @@ namespace DaldaRen.ElteTor
         {
             // A new heading can only be dragged while the station is under control and no task is
             // running: either there is no running state, or it is still in preparation.
-            if (RemoterState == RemoterState.可控
-                && (RunningState == null || RunningState.Statu==ItemStatu.准备)
+            if (RemoterState == RemoterState.OnLine
+                && (RunningState == null || RunningState.Statu==ItemStatu.Idle)
                 )
             {
                 // NewHeading starts from the current heading. A click released without any
@@ -226,8 +226,8 @@ namespace DaldaRen.ElteTor
             // The same rule as for heading drags applies: the station must be under control and
             // idle or preparing. Otherwise the press is left unhandled and passes through to the
             // map.
-            if (RemoterState == RemoterState.可控
-                && (RunningState == null  || RunningState.Statu == ItemStatu.准备)
+            if (RemoterState == RemoterState.OnLine
+                && (RunningState == null  || RunningState.Statu == ItemStatu.Idle)
                 )
             {
                 if (sender == _startAngleHandle)
@@ -337,7 +337,7 @@ namespace DaldaRen.ElteTor
         private void OnRemoterStateChanged()
         {
             // Every remote state other than the controllable one shows as NotActive.
-            if (RemoterState == RemoterState.可控) VisualStateManager.GoToState(this, "Active", true);
+            if (RemoterState == RemoterState.OnLine) VisualStateManager.GoToState(this, "Active", true);
             else VisualStateManager.GoToState(this, "NotActive", true);
         }
         public LUCItemStatu RunningState
@@ -353,7 +353,7 @@ namespace DaldaRen.ElteTor
         {
             // Only a running state in progress shows as Working. A null running state and all
             // other states show as Idle.
-            if (RunningState != null && RunningState.Statu == ItemStatu.进行)
+            if (RunningState != null && RunningState.Statu == ItemStatu.Working)
             {
                 VisualStateManager.GoToState(this, "Working", true);
             }
@@ -452,16 +452,16 @@ namespace DaldaRen.ElteTor
             // parameters.
             switch (DetectMode)
             {
-                case DetectMode.锁定:
-                case DetectMode.窥视:
-                case DetectMode.定向:
+                case DetectMode.Fixed:
+                case DetectMode.Sailing:
+                case DetectMode.Tracking:
                     VisualStateManager.GoToState(this, "Fix", true);
                     break;
-                case DetectMode.平面搜索:
+                case DetectMode.PlanarScan:
                     VisualStateManager.GoToState(this, "Scan", true);
                     OnScanParamChanged();
                     break;
-                case DetectMode.半球搜索:
+                case DetectMode.Scan:
                     VisualStateManager.GoToState(this, "PlanarScan", true);
                     OnScanParamChanged();
                     break;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
-using DataLoader;
 using System.Windows.Data;
 using System.Globalization;
 

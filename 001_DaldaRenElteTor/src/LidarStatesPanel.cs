@@ -150,7 +150,7 @@ namespace DaldaRen.ElteTor
         {
             // Both Relays and RemoterState call this, so a change to either one updates the
             // result.
-            if (this.RemoterState == RemoterState.UnlockWindow)
+            if (this.RemoterState == RemoterState.OnLine)
                 IsAirconditionRunning = (Relays & 0x20) != 0;
             else
                 IsAirconditionRunning = null;
@@ -235,7 +235,7 @@ namespace DaldaRen.ElteTor
                         VisualStateManager.GoToState(this, "Invalid", true);
                         break;
                     // A failed initialization is shown with the "Initializing" state.
-                    case DaldaRen.Tools.ItemStatu.InitializeFailed:
+                    case DaldaRen.Tools.ItemStatu.Error:
                         VisualStateManager.GoToState(this, "Initializing", true);
                         break;
                     case DaldaRen.Tools.ItemStatu.Busy:
@@ -284,7 +284,7 @@ namespace DaldaRen.ElteTor
             set { SetValue(RemoterStateProperty, value); }
         }
         public static readonly DependencyProperty RemoterStateProperty =
-            DependencyProperty.Register("RemoterState", typeof(RemoterState), typeof(LidarStatesPanel), new FrameworkPropertyMetadata(RemoterState.Unconnected, OnRemoterStatePropertyChanged));
+            DependencyProperty.Register("RemoterState", typeof(RemoterState), typeof(LidarStatesPanel), new FrameworkPropertyMetadata(RemoterState.OffLine, OnRemoterStatePropertyChanged));
 
         private static void OnRemoterStatePropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {

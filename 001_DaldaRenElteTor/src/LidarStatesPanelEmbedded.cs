@@ -130,7 +130,7 @@ namespace DaldaRen.ElteTor
         /// The default of SerialPortClosed means IsAirconditionRunning stays null until a Connected
         /// state arrives.
         /// </summary>
-        public static readonly DependencyProperty RemoterStateProperty = DependencyProperty.Register("RemoterState", typeof(RemoterState), typeof(LidarStatesPanelEmbedded), new FrameworkPropertyMetadata(RemoterState.SerialPortClosed, new PropertyChangedCallback(OnRemoterStatePropertyChanged)));
+        public static readonly DependencyProperty RemoterStateProperty = DependencyProperty.Register("RemoterState", typeof(RemoterState), typeof(LidarStatesPanelEmbedded), new FrameworkPropertyMetadata(RemoterState.OffLine, new PropertyChangedCallback(OnRemoterStatePropertyChanged)));
 
         public static readonly DependencyProperty AcquisitionTimeSelectionsProperty = DependencyProperty.Register("AcquisitionTimeSelections", typeof(double[]), typeof(LidarStatesPanelEmbedded), new FrameworkPropertyMetadata(new double[] { 180, 60, 30, 10 }));
         public static readonly DependencyProperty ResolutionSelectionsProperty = DependencyProperty.Register("ResolutionSelections", typeof(float[]), typeof(LidarStatesPanelEmbedded), new FrameworkPropertyMetadata(null));
@@ -236,13 +236,13 @@ namespace DaldaRen.ElteTor
             // listed falls through to "Unkonwn".
             switch (newState.Statu)
             {
-                case ItemStatu.Free:
+                case ItemStatu.Idle:
                     VisualStateManager.GoToState(this, "Idle", true);
                     break;
                 case ItemStatu.Initializing:
                     VisualStateManager.GoToState(this, "Initializing", true);
                     break;
-                case ItemStatu.Running:
+                case ItemStatu.Working:
                     VisualStateManager.GoToState(this, "Working", true);
                     break;
                 // A busy item is shown with the "Invalid" visual state. There is no separate Busy
@@ -292,7 +292,7 @@ namespace DaldaRen.ElteTor
         {
             // The relay word is only believed while connected. In any other remote state the
             // result is null, so the template can show "unknown" rather than a stale on or off.
-            if (RemoterState == DaldaRen.Tools.RemoterState.Connected)
+            if (RemoterState == DaldaRen.Tools.RemoterState.OnLine)
             {
                 // Bit 5 of the relay word (mask 0x20) is read as the air-conditioning relay, so
                 // 0x24 gives true and 0x04 gives false.

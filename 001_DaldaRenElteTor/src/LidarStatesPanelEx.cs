@@ -253,7 +253,7 @@ namespace DaldaRen.ElteTor
         /// </summary>
         private void UpdateIsAirconditionRunning()
         {
-            if (RemoterState == RemoterState.Connected)
+            if (RemoterState == RemoterState.OnLine)
                 IsAirconditionRunning = (Relays & 0x20) != 0;
             else IsAirconditionRunning = null;
         }
@@ -379,8 +379,8 @@ namespace DaldaRen.ElteTor
             {
                 switch (newState.Statu)
                 {
-                    // ItemStatu.OK is shown as the "Idle" visual state, not a state named OK.
-                    case ItemStatu.OK:
+                    // ItemStatu.Ok is shown as the "Idle" visual state, not a state named OK.
+                    case ItemStatu.Ok:
                         VisualStateManager.GoToState(this, "Idle", true);
                         break;
 
@@ -485,7 +485,7 @@ namespace DaldaRen.ElteTor
         /// </summary>
         public static readonly DependencyProperty RemoterStateProperty =
             DependencyProperty.Register("RemoterState", typeof(RemoterState), typeof(LidarStatesPanelEx),
-                new FrameworkPropertyMetadata(RemoterState.Unkonwn, OnRemoterStatePropertyChanged));
+                new FrameworkPropertyMetadata(RemoterState.OffLine, OnRemoterStatePropertyChanged));
 
         /// <summary>
         /// A connection change can turn IsAirconditionRunning from null to a value or back, even

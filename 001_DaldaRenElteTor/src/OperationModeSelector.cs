@@ -28,7 +28,7 @@ namespace DaldaRen.ElteTor
             set { SetValue(ModeProperty, value); }
         }
         public static readonly DependencyProperty ModeProperty =
-            DependencyProperty.Register("Mode", typeof(DetectMode), typeof(OperationModeSelector), new FrameworkPropertyMetadata(DetectMode.Fix, ModePropertyChanged));
+            DependencyProperty.Register("Mode", typeof(DetectMode), typeof(OperationModeSelector), new FrameworkPropertyMetadata(DetectMode.Fixed, ModePropertyChanged));
 
         public event EventHandler<DetectModeChangedEventArgs> DetectModeChanged;
 

@@ -8,7 +8,6 @@ using PMTracer;
 using System.ComponentModel;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
-using Microsoft.Research.DynamicDataDisplay.Charts.DataSeriePointProviders;
 
 namespace DaldaRen.ElteTor
 {

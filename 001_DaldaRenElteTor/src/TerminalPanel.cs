@@ -155,7 +155,7 @@ namespace DaldaRen.ElteTor
 
             switch (RemoterState)
             {
-                case RemoterState.Offline:
+                case RemoterState.OffLine:
                     // Offline while active means activation was requested but no link exists yet,
                     // so it is shown as Connecting and the button offers Disconnect.
                     if (IsRemoterActived)

@@ -91,7 +91,7 @@ namespace DaldaRen.ElteTor
         {
             switch (RemoterState)
             {
-                case RemoterState.Offline:
+                case RemoterState.OffLine:
                     // Offline while active means a connection is pending, so it is shown as
                     // Connecting, as in TerminalPanel.
                     if (IsRemoterActived)

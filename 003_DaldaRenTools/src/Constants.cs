@@ -17,7 +17,7 @@ namespace DaldaRen.Tools
     /// 11.归一化信噪比
     /// </summary>
     [Flags]
-    public enum Algrithm
+    public enum Algrithm : long
     {
         /// <summary>
         /// Each member is one bit so outputs combine with |, e.g. PBL | Visibility = 8448; None
@@ -49,12 +49,24 @@ namespace DaldaRen.Tools
         HorExtCoeff = 4194304,    // 01000000 00000000 00000000
         HorExtCoeffParams = 8388608,    // 10000000 00000000 00000000
         /// <summary>
-        /// From here on values keep doubling, 2^24 to 2^26; a new member needs the next free power
-        /// of two, 134217728.
+        /// From here on values keep doubling, 2^24 to 2^38, past an int: the enum is a long, and a
+        /// new member needs the next free power of two, 549755813888.
         /// </summary>
         LnPr2Reverse = 16777216,
         AerosolExtCoeffParams = 33554432,
         AtmoTransmittance = 67108864,
+        Temperature = 134217728,
+        Geometry = 268435456,
+        MaxCodeNum = 536870912,
+        Reserved = 1073741824,
+        FieldInfo = 2147483648,
+        TestModeInfo = 4294967296,
+        DistErrInfo = 8589934592,
+        ExRawDataInfo = 17179869184,
+        OutputMode = 34359738368,
+        FreMode = 68719476736,
+        Recieved = 137438953472,
+        Trans = 274877906944,
     }
 
     [Flags]
@@ -243,7 +255,8 @@ namespace DaldaRen.Tools
         Working = 3,
         Error = 4,
         Invalid = 5,
-        Ok = 6
+        Ok = 6,
+        Busy = 7
     }
 
     public enum ImageType
@@ -281,14 +294,18 @@ namespace DaldaRen.Tools
         /// Names are kept as spelled, since ToString and Enum.Parse use them verbatim.
         /// </summary>
         exp,
-        linner
+        linner,
+        XiongMei,
+        Tijm
     }
 
     public enum ExtMethod
     {
         Slope,
         FarEndIteration,
-        MovingSlope
+        MovingSlope,
+        FromExtCoeff,
+        FromBackCoeff
     }
 
     public enum LineshapeType
@@ -328,6 +345,7 @@ namespace DaldaRen.Tools
         None,
         Vertical,
         Horizontal,
-        Slope
+        Slope,
+        DateTimeX
     }
 }

@@ -83,3 +83,11 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
         }
     }
 }
+
+namespace Microsoft.Research.DynamicDataDisplay.Filters
+{
+    /// <summary>Thins the points of a line graph before they are drawn.</summary>
+    public interface IPointsFilter
+    {
+    }
+}
