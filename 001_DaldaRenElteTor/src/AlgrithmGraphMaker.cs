@@ -100,6 +100,8 @@ namespace DaldaRen.ElteTor
             {
                 dataChart.curvePlot.Children.Add(_lineDetail);
                 dataChart.plot.VerticalCursor.ValueChanged += new EventHandler<CursorValueChangedEventArgs>(dataCursor_ValueChanged);
+                //代码过长，分离出去
+                dataChart.btnExportLayerData.Click += new RoutedEventHandler(btnExportLayerData_Click);
             }
             // The three layer handlers are subscribed inside the same guard as the line, so they
             // attach exactly once for each time the line is added.
@@ -114,8 +116,6 @@ namespace DaldaRen.ElteTor
             // they show before the user moves either cursor.
             UpdateLineByDataCursorValue(dataChart.MainPlot.VerticalCursorValue);
             UpdateLineByHorizontalCursor(dataChart.MainPlot.HorizontalCursorValue);
-            //代码过长，分离出去
-            dataChart.btnExportLayerData.Click += new RoutedEventHandler(btnExportLayerData_Click);
         }
 
         /// <summary>
@@ -131,6 +131,7 @@ namespace DaldaRen.ElteTor
             dataChart.layerDataPlot.Children.Remove(_lineLayer);
             dataChart.plot.VerticalCursor.ValueChanged -= new EventHandler<CursorValueChangedEventArgs>(dataCursor_ValueChanged);
             dataChart.plot.HorizontalCursor.ValueChanged -= new EventHandler<CursorValueChangedEventArgs>(heightCursor_ValueChanged);
+            dataChart.layerDataPlot.VerticalCursor.ValueChanged -= new EventHandler<CursorValueChangedEventArgs>(layerDataPlotVerticalCursor_ValueChanged);
             dataChart.btnExportLayerData.Click -= new RoutedEventHandler(btnExportLayerData_Click);
             // The heatmap data is cleared here because the chart's heatmap is shared with
             // whichever maker is attached next.
@@ -324,7 +325,8 @@ namespace DaldaRen.ElteTor
                 {
                     if (value >= _heatmap.DataSource.Grid[0, i].Y)
                     {
-                        foundIndex = (value - _heatmap.DataSource.Grid[0, i].Y > _heatmap.DataSource.Grid[0, i + 1].Y - value) ? i + 1 : i;
+                        // The top row has no row above it to compare with.
+                        foundIndex = (i + 1 < _heatmap.DataSource.Height && value - _heatmap.DataSource.Grid[0, i].Y > _heatmap.DataSource.Grid[0, i + 1].Y - value) ? i + 1 : i;
                     }
                 }
                 //对应的行遍历出所有的列 赋值结果

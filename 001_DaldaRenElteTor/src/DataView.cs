@@ -87,8 +87,8 @@ namespace DaldaRen.ElteTor
         }
 
         /// <summary>
-        /// Parameters only reach a loader that is already attached. A loader assigned later does
-        /// not get the current value from here.
+        /// Parameters reach a loader that is already attached; a loader assigned later gets them in
+        /// OnDataLoaderChanged.
         /// </summary>
         private void OnAlgrithmParamsChanged(AlgrithmParams oldValue,AlgrithmParams newValue)
         {
@@ -309,6 +309,7 @@ namespace DaldaRen.ElteTor
                 newLoader.LoadingCaculatedDataBegin += OnLoadingCaculatedDataBegin;
                 newLoader.LoadingCaculatedDataEnd += OnLoadingCaculatedDataEnd;
                 newLoader.CaculatedDataLoaded += OnCaculatedDataLoaded;
+                newLoader.AlgrithmParams = AlgrithmParams;
             }
         }
 

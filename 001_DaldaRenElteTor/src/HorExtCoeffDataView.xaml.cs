@@ -29,6 +29,27 @@ namespace DaldaRen.ElteTor
            DefaultStyleKeyProperty.OverrideMetadata(typeof(HorExtCoeffDataView), new FrameworkPropertyMetadata(typeof(HorExtCoeffDataView)));
         }
 
+        public override void OnApplyTemplate()
+        {
+            if (System.ComponentModel.DesignerProperties.GetIsInDesignMode(this))
+                return;
+
+            _plotCurve = Template.FindName("PART_CurvePlot", this) as LidarDataChartControl;
+            _plotHorExtCoeff = Template.FindName("PART_PlotHorExtCoeff", this) as LidarDataChartControl;
+            if (_plotCurve != null) _plotCurve.SelectedAlgorithmsChanged += OnSelectedAlgorithmsChanged;
+            if (_plotHorExtCoeff != null) _plotHorExtCoeff.SelectedAlgorithmsChanged += OnSelectedAlgorithmsChanged;
+            OnSelectedAlgorithmsChanged(this, null);
+        }
+
+        /// <summary>
+        /// The view requests what either chart shows.
+        /// </summary>
+        void OnSelectedAlgorithmsChanged(object sender, SelectedAlgrithmsChangedEventArgs e)
+        {
+            SelectedAlgrithms = (_plotCurve != null ? _plotCurve.SelectedAlgrithms : Algrithm.None)
+                | (_plotHorExtCoeff != null ? _plotHorExtCoeff.SelectedAlgrithms : Algrithm.None);
+        }
+
         public override void OnRawDatasChanged()
         {
 

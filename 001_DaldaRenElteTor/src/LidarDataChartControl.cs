@@ -533,6 +533,8 @@ namespace DaldaRen.ElteTor
 
         void OnHeatmapTitleChanged()
         {
+            // The signal profile's value axis shows the quantity of the heatmap.
+            txtCurvePlotHorizontalAxis.Text = HeatmapTitle;
         }
 
         public static readonly DependencyProperty HeatmapUnitNameProperty = DependencyProperty.Register("HeatmapUnitName", typeof(string), typeof(LidarDataChartControl),
@@ -551,6 +553,7 @@ namespace DaldaRen.ElteTor
 
         void OnHeatmapUnitNameChanged()
         {
+            txtCurvePlotHorizontalAxisUnit.Text = string.IsNullOrEmpty(HeatmapUnitName) ? "" : string.Format("({0})", HeatmapUnitName);
         }
 
         public static readonly DependencyProperty ParamsProperty = DependencyProperty.Register("Params", typeof(AlgrithmParams), typeof(LidarDataChartControl));
@@ -594,8 +597,13 @@ namespace DaldaRen.ElteTor
             OnRawDataChanged();
         }
 
+        /// <summary>
+        /// The vertical cursor snaps to the raw samples, so it snaps again to the new ones.
+        /// DataChanged may be raised off the UI thread, so this is queued on the dispatcher.
+        /// </summary>
         void OnRawDataChanged()
         {
+            Dispatcher.BeginInvoke(new Action(() => plot.VerticalCursor.Value = plot.VerticalCursor.Value));
         }
 
         public DaldaRen.Tools.LidarRawData SelectedRawData
@@ -668,11 +676,12 @@ namespace DaldaRen.ElteTor
         void algrithmSelector_SelectedAlgrithmsChanged(object sender, EventArgs e)
         {
             _graphMaker.MakeGraph(algrithmSelector.SelectedAlgrithms);
+            SelectedAlgrithms = algrithmSelector.SelectedAlgrithms;
         }
 
         /// <summary>
         /// Disables algorithm selection and clears earlier graphs while data loads.
-        /// OnLoadingCaculatedDataEnd re-enables the selector and ends the long operation.
+        /// OnEndLoading re-enables the selector and ends the long operation.
         /// </summary>
         public void OnLoading()
         {
@@ -684,6 +693,9 @@ namespace DaldaRen.ElteTor
 
         public void OnEndLoading()
         {
+            plot.EndLongOperation();
+            algrithmSelector.IsEnabled = true;
+            _graphMaker.EndMakeGraph();
         }
 
         public void OnLoadingCaculatedDataBegin()

@@ -427,9 +427,22 @@ namespace DaldaRen.ElteTor
         {
             ((LidarLocatorControl)sender).OnScanParamChanged();
         }
+        /// <summary>
+        /// Shows the scan parameters in the scan parts the template holds. A pitch range past the
+        /// zenith sweeps the complete dome, one up to it half of the dome.
+        /// </summary>
         private void OnScanParamChanged()
         {
-
+            if (_cbxScanMode != null) _cbxScanMode.SelectedItem = DetectMode;
+            if (_tbxPitchStart != null) _tbxPitchStart.Text = PitchFrom.ToString("F1");
+            if (_tbxPitchEnd != null) _tbxPitchEnd.Text = PitchTo.ToString("F1");
+            if (_rbCompleted != null) _rbCompleted.IsChecked = PitchTo > 90;
+            if (_rbHalf != null) _rbHalf.IsChecked = PitchTo <= 90;
+            if (_txtScanInfo != null)
+                _txtScanInfo.Text = string.Format("{0} {1:F1}°~{2:F1}°  {3} {4:F1}°~{5:F1}°  {6} {7:F1}°  {8} {9:F0}m  {10} {11}s",
+                    Properties.Resources.txtHeadingRange, ScanFrom, ScanTo, Properties.Resources.txtPitchRange, PitchFrom, PitchTo,
+                    Properties.Resources.txtAnglesPerData, ScanInterval, Properties.Resources.Range, DetectingRange,
+                    Properties.Resources.txtTotalDuration, TotalDuration);
         }
         public double DetectingRange
         {
@@ -458,11 +471,11 @@ namespace DaldaRen.ElteTor
                     VisualStateManager.GoToState(this, "Fix", true);
                     break;
                 case DetectMode.PlanarScan:
-                    VisualStateManager.GoToState(this, "Scan", true);
+                    VisualStateManager.GoToState(this, "PlanarScan", true);
                     OnScanParamChanged();
                     break;
                 case DetectMode.Scan:
-                    VisualStateManager.GoToState(this, "PlanarScan", true);
+                    VisualStateManager.GoToState(this, "Scan", true);
                     OnScanParamChanged();
                     break;
             }

@@ -202,8 +202,23 @@ namespace DaldaRen.ElteTor
             (sender as SectorDataGraph).OnRawDatasChanged(args.OldValue as ObservableDataSource<LidarRawData>, args.NewValue as ObservableDataSource<LidarRawData>);
         }
 
+        /// <summary>
+        /// Moves the DataChanged subscription to the new source and reloads the scan; a change of
+        /// the samples reloads it too, on the dispatcher, since DataChanged may come off the UI
+        /// thread.
+        /// </summary>
         private void OnRawDatasChanged(ObservableDataSource<LidarRawData> oldData, ObservableDataSource<LidarRawData> newData)
         {
+            if (oldData != null)
+                oldData.DataChanged -= RawDatas_DataChanged;
+            if (newData != null)
+                newData.DataChanged += RawDatas_DataChanged;
+            UpdateGraph();
+        }
+
+        private void RawDatas_DataChanged(object sender, EventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(UpdateGraph));
         }
 
         public PMTracer.DataLoader DataLoader
@@ -385,13 +400,36 @@ namespace DaldaRen.ElteTor
                 }
             }
 
-            // Takes only as many values as points, so a range limit also trims the data.
-            DataSource.AddColumn(points, raws.Take(points.Length).ToArray());
+            // Takes only as many values as points, so a range limit also trims the data. The
+            // column is added on the dispatcher, after the Clear and SuspendUpdate queued there by
+            // OnLoadingCaculatedDataBegin.
+            double[] values = raws.Take(points.Length).ToArray();
+            Dispatcher.BeginInvoke(new Action(() => DataSource.AddColumn(points, values)));
         }
 
+        /// <summary>
+        /// The value of the heatmap point nearest the map location, in the shown columns; null
+        /// while there is no data.
+        /// </summary>
         public double? GetDataByLocation(double longitude, double latitude)
         {
-            return null;
+            MapPoint location = (MapPoint)_prj.FromGeographic(new MapPoint(longitude, latitude));
+            double? value = null;
+            double nearest = double.MaxValue;
+            for (int i = 0; i < DataSource.Width; i++)
+            {
+                for (int j = 0; j < DataSource.Height; j++)
+                {
+                    Point p = DataSource.Grid[i, j];
+                    double distance = (p.X - location.X) * (p.X - location.X) + (p.Y - location.Y) * (p.Y - location.Y);
+                    if (distance < nearest)
+                    {
+                        nearest = distance;
+                        value = DataSource.Data[i, j];
+                    }
+                }
+            }
+            return value;
         }
 
         private void NotifyScanInfoChanged(Scan info)

@@ -122,15 +122,13 @@ namespace DaldaRen.ElteTor
         }
 
         /// <summary>
-        /// Only acts when both named radio buttons are found. If either lookup returns null,
+        /// Reads the two radio buttons named in the window's XAML. If either is missing,
         /// UseDefaultParam is left unchanged.
         /// </summary>
         private void ChangeUseDefaultParamExcuted(object sender, ExecutedRoutedEventArgs e)
         {
-            RadioButton rbEnableDefaultParam =
-                Template.FindName("enableDefaultParams", this) as RadioButton;
-            RadioButton rbDisableDefaultParam =
-                Template.FindName("disableDefaultParams", this) as RadioButton;
+            RadioButton rbEnableDefaultParam = enableDefaultParams;
+            RadioButton rbDisableDefaultParam = disableDefaultParams;
 
             if (rbEnableDefaultParam != null && rbDisableDefaultParam != null)
             {

@@ -122,12 +122,14 @@ namespace DaldaRen.ElteTor
         }
 
         /// <summary>
-        /// Only the RemotorStates group and the button are refreshed here. The Connect/Disconnect
-        /// group is set in OnIsRemoterActivedChanged, which runs from OnApplyTemplate.
+        /// Refreshes the button and both state groups; before the template exists,
+        /// OnApplyTemplate does that.
         /// </summary>
         private static void OnIsRemoterActivedPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
-            (sender as TerminalPanel).UpdateState();
+            TerminalPanel panel = sender as TerminalPanel;
+            if (panel.btnChange != null)
+                panel.OnIsRemoterActivedChanged();
         }
 
         /// <summary>
