@@ -101,12 +101,6 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Axes
     public class NumericLabelProvider
     {
         public Func<LabelTickInfo<double>, string> CustomFormatter { get; set; }
-
-        public string GetText(double tick)
-        {
-            var info = new LabelTickInfo<double> { Tick = tick };
-            return CustomFormatter != null ? CustomFormatter(info) : tick.ToString();
-        }
     }
 }
 
