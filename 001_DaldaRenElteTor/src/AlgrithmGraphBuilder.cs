@@ -21,6 +21,7 @@ namespace DaldaRen.ElteTor
 
         readonly LidarDataChartControl _dataChart;
         readonly Dictionary<Algrithm, AlgrithmGraphMakerImp> _makers = new Dictionary<Algrithm, AlgrithmGraphMakerImp>();
+        Algrithm _shownAlgrithms;
 
         public AlgrithmGraphMaker(LidarDataChartControl dataChart)
         {
@@ -28,12 +29,13 @@ namespace DaldaRen.ElteTor
         }
 
         /// <summary>
-        /// Removes the graphs of the algorithms not in the flags, then shows those in them.
+        /// Removes the shown graphs of the algorithms not in the flags, then shows those in them.
         /// </summary>
         public void MakeGraph(Algrithm algrithms)
         {
-            foreach (var maker in _makers.Values.Where(m => (m.AlgrithmMethod & algrithms) == 0))
+            foreach (var maker in _makers.Values.Where(m => (m.AlgrithmMethod & _shownAlgrithms & ~algrithms) != 0))
                 maker.RemoveGraph(_dataChart);
+            _shownAlgrithms = algrithms;
             foreach (Algrithm algrithm in Enum.GetValues(typeof(Algrithm)))
             {
                 if (algrithm != Algrithm.None && (algrithm & algrithms) == algrithm)

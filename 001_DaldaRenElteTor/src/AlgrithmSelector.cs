@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using DaldaRen.Tools;
@@ -15,10 +14,10 @@ namespace DaldaRen.ElteTor
     public class AlgrithmSelector : Control
     {
         public static readonly DependencyProperty AvaliableAlgrithmsProperty = DependencyProperty.Register("AvaliableAlgrithms", typeof(Algrithm[]), typeof(AlgrithmSelector),
-            new FrameworkPropertyMetadata(null, (d, e) => ((AlgrithmSelector)d).OnAvaliableAlgrithmsChanged()));
+            new FrameworkPropertyMetadata(null, OnAvaliableAlgrithmsPropertyChanged));
 
         public static readonly DependencyProperty SelectedAlgrithmsProperty = DependencyProperty.Register("SelectedAlgrithms", typeof(Algrithm), typeof(AlgrithmSelector),
-            new FrameworkPropertyMetadata(Algrithm.None, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((AlgrithmSelector)d).OnSelectedAlgrithmsChanged()));
+            new FrameworkPropertyMetadata(Algrithm.None, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnSelectedAlgrithmsPropertyChanged));
 
         ItemsControl _selectorList;
         bool _isUpdating;
@@ -49,6 +48,11 @@ namespace DaldaRen.ElteTor
             OnAvaliableAlgrithmsChanged();
         }
 
+        static void OnAvaliableAlgrithmsPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
+        {
+            ((AlgrithmSelector)sender).OnAvaliableAlgrithmsChanged();
+        }
+
         void OnAvaliableAlgrithmsChanged()
         {
             if (_selectorList == null)
@@ -60,6 +64,11 @@ namespace DaldaRen.ElteTor
                 item.PropertyChanged += Item_PropertyChanged;
                 _selectorList.Items.Add(item);
             }
+        }
+
+        static void OnSelectedAlgrithmsPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
+        {
+            ((AlgrithmSelector)sender).OnSelectedAlgrithmsChanged();
         }
 
         void OnSelectedAlgrithmsChanged()
@@ -84,8 +93,13 @@ namespace DaldaRen.ElteTor
             if (changed.IsSelected)
             {
                 if (changed.IsExclusive)
-                    selected &= ~_selectorList.Items.Cast<AlgrithmSelectorItem>().Where(i => i.IsExclusive)
-                        .Aggregate(Algrithm.None, (all, i) => all | i.Algrithm);
+                {
+                    foreach (AlgrithmSelectorItem item in _selectorList.Items)
+                    {
+                        if (item.IsExclusive)
+                            selected &= ~item.Algrithm;
+                    }
+                }
                 selected |= changed.Algrithm;
             }
             SelectedAlgrithms = selected;

@@ -70,7 +70,7 @@ namespace DaldaRen.ElteTor
                 case Algrithm.PM10:
                     title = Resources.txtPM10;
                     break;
-                // XiongMei maps to the PM2.5 title, while PM maps to the PM10 title.
+                // PM2dot5 maps to the PM2.5 title, while PM10 maps to the PM10 title.
                 case Algrithm.PM2dot5:
                     title = Resources.txtPM2Dot5;
                     break;
@@ -107,7 +107,7 @@ namespace DaldaRen.ElteTor
                 case Algrithm.RMax:
                     title = Resources.txtrMax;
                     break;
-                // Both channels share one title, so Lnln_R_R and Lnln_R_R2 display identically.
+                // Both channels share one title, so LnPr2 and LnPr2Reverse display identically.
                 case Algrithm.LnPr2:
                     title = Resources.txtLnPr2;
                     break;
@@ -126,7 +126,7 @@ namespace DaldaRen.ElteTor
         }
 
         /// <summary>
-        /// Unlisted values and dimensionless ones, such as AOD_Aerosol and Delta, return the empty
+        /// Unlisted values and dimensionless ones, such as AerosolOpdeth and DepolariztionRatio, return the empty
         /// string. Callers should expect "" rather than null.
         /// </summary>
         public static string GetUnitByAlgrithm(Algrithm method)
@@ -146,7 +146,7 @@ namespace DaldaRen.ElteTor
                     unit = "";
                     break;
                 case Algrithm.Bottomnb:
-                // Nb and Boundarylayer share the same unit string.
+                // Bottomnb and PBL share the same unit string.
                 case Algrithm.PBL:
                     unit = "M";
                     break;

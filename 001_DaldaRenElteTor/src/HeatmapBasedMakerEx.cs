@@ -258,6 +258,7 @@ namespace DaldaRen.ElteTor
 
             switch (projection)
             {
+                case GraphProjection.DateTimeX:
                 case GraphProjection.Horizontal:
                     for (int i = 0; i < gc.Points.Length; i++)
                         gc.Points[i] = new Point(x, (i + 1) * dz);

@@ -41,7 +41,7 @@ namespace DaldaRen.ElteTor
             set { SetValue(StatuProperty, value); }
         }
         /// <summary>
-        /// A status not yet assigned shows as Unknown.
+        /// A status not yet assigned shows as NotInstalled.
         /// </summary>
         public static readonly DependencyProperty StatuProperty =
             DependencyProperty.Register("Statu", typeof(ItemStatu), typeof(LUCItemStatuControl), new FrameworkPropertyMetadata(ItemStatu.NotInstalled));

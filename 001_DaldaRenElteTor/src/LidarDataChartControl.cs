@@ -125,6 +125,8 @@ namespace DaldaRen.ElteTor
 
         void OnSelectedAlgrithmsChanged()
         {
+            // A choice set on the chart goes through its selector, which makes the graphs.
+            algrithmSelector.SelectedAlgrithms = SelectedAlgrithms;
             if (SelectedAlgorithmsChanged != null)
             {
                 SelectedAlgorithmsChanged(this, new SelectedAlgrithmsChangedEventArgs()

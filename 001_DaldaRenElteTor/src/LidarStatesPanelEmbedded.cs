@@ -127,7 +127,7 @@ namespace DaldaRen.ElteTor
         public static readonly DependencyProperty AtomPressureProperty = DependencyProperty.Register("AtomPressure", typeof(double), typeof(LidarStatesPanelEmbedded), new FrameworkPropertyMetadata(0.0));
         public static readonly DependencyProperty UsedTimeProperty = DependencyProperty.Register("UsedTime", typeof(double), typeof(LidarStatesPanelEmbedded), new FrameworkPropertyMetadata(0.0));
         /// <summary>
-        /// The default of SerialPortClosed means IsAirconditionRunning stays null until a Connected
+        /// The default of OffLine means IsAirconditionRunning stays null until an OnLine
         /// state arrives.
         /// </summary>
         public static readonly DependencyProperty RemoterStateProperty = DependencyProperty.Register("RemoterState", typeof(RemoterState), typeof(LidarStatesPanelEmbedded), new FrameworkPropertyMetadata(RemoterState.OffLine, new PropertyChangedCallback(OnRemoterStatePropertyChanged)));

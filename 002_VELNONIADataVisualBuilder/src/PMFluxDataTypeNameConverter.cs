@@ -83,7 +83,7 @@ namespace VELNONIA.DataVisualBuilder
                 case FluxAlgrithm.TotalPRDerivative:
                     sTypeName = Resources.txtTotalPRDerivative;
                     break;
-                // RPrf is shown with the txtrMax resource text rather than a name built from RPrf.
+                // RMax is shown with the txtrMax resource text rather than a name built from RMax.
                 case FluxAlgrithm.RMax:
                     sTypeName = Resources.txtrMax;
                     break;
@@ -109,7 +109,7 @@ namespace VELNONIA.DataVisualBuilder
         }
         /// <summary>
         /// Returns the unit text for a data type. An empty string means the quantity has no unit or
-        /// has no case here (SNR, derivative and RPrf types fall through to empty).
+        /// has no case here (SNR, derivative and RMax types fall through to empty).
         /// </summary>
         public static string GetUnitByAlgrithm(FluxAlgrithm method)
         {
