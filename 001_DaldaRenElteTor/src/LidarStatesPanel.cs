@@ -142,8 +142,8 @@ namespace DaldaRen.ElteTor
         }
 
         /// <summary>
-        /// Air conditioning is known only while the remoter is in UnlockWindow; in any other state
-        /// it is null rather than false. Example: Relays = 0x21 with UnlockWindow gives true,
+        /// Air conditioning is known only while the remoter is in OnLine; in any other state
+        /// it is null rather than false. Example: Relays = 0x21 with OnLine gives true,
         /// because bit 0x20 is set.
         /// </summary>
         private void UpdateIsAirconditionRunning()

@@ -249,7 +249,7 @@ namespace DaldaRen.ElteTor
         /// <summary>
         /// Air conditioning is read from bit 0x20 of Relays, only while connected; otherwise it is
         /// null for unknown. Example: Relays 0x25 gives true and 0x05 gives false. A stale Relays
-        /// value is never reported once the connection state leaves Connected.
+        /// value is never reported once the connection state leaves OnLine.
         /// </summary>
         private void UpdateIsAirconditionRunning()
         {
