@@ -1,18 +1,16 @@
 // Stand-in for the maker's DaldaRen.Controls.WPF library: the heatmap, its grid of columns, its
-// palettes and the palette panel. They hold the grid, values, ranges and colours and raise their
-// events; nothing is drawn.
+// palettes and the palette panel. They hold the grid, values and ranges and raise their events;
+// nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 using Microsoft.Research.DynamicDataDisplay;
 
 namespace DaldaRen.Controls.WPF
 {
     public enum HeatmapRenderMode
     {
-        Bitmap,
         Vector
     }
 
@@ -23,11 +21,12 @@ namespace DaldaRen.Controls.WPF
         public T[] Values { get; set; }
     }
 
-    public class Heatmap : FrameworkElement, IPlotterElement
+    public class Heatmap : FrameworkElement
     {
         public IRangePalette Palette { get; set; } = new RangeUniformLinearPalette();
 
-        public HeatmapRenderMode RenderMode { get; set; }
+        /// <summary>Nothing is drawn, so the mode is not kept.</summary>
+        public HeatmapRenderMode RenderMode { set { } }
 
         public HeatmapDataSource DataSource { get; } = new HeatmapDataSource();
     }
@@ -39,15 +38,12 @@ namespace DaldaRen.Controls.WPF
     public class HeatmapDataSource
     {
         readonly List<GridColumn<double>> _columns = new List<GridColumn<double>>();
-        int _suspended;
 
         public HeatmapDataSource()
         {
             Grid = new ColumnGrid<Point>(this, c => c.Points);
             Data = new ColumnGrid<double>(this, c => c.Values);
         }
-
-        public event EventHandler Changed;
 
         public int Width { get { return _columns.Count; } }
 
@@ -62,7 +58,6 @@ namespace DaldaRen.Controls.WPF
         public void AddColumn(GridColumn<double> column)
         {
             _columns.Add(column);
-            RaiseChanged();
         }
 
         public void AddColumn(Point[] points, double[] values)
@@ -73,24 +68,15 @@ namespace DaldaRen.Controls.WPF
         public void Clear()
         {
             _columns.Clear();
-            RaiseChanged();
         }
 
+        /// <summary>Nothing is drawn, so there is no redraw to hold back until ResumeUpdate.</summary>
         public void SuspendUpdate()
         {
-            _suspended++;
         }
 
         public void ResumeUpdate()
         {
-            if (_suspended > 0 && --_suspended == 0)
-                RaiseChanged();
-        }
-
-        void RaiseChanged()
-        {
-            if (_suspended == 0)
-                Changed?.Invoke(this, EventArgs.Empty);
         }
     }
 
@@ -117,25 +103,12 @@ namespace DaldaRen.Controls.WPF
         Range<double> Range { get; set; }
 
         event EventHandler Changed;
-
-        Color GetColorByRange(float value);
     }
 
-    /// <summary>Colours spread evenly over Range; a value between two of them gets the linear mix.</summary>
+    /// <summary>A palette spread evenly over Range; a new range raises Changed.</summary>
     public class RangeUniformLinearPalette : IRangePalette
     {
         Range<double> _range = new Range<double>(0, 1);
-
-        public RangeUniformLinearPalette() : this(System.Windows.Media.Colors.Blue, System.Windows.Media.Colors.Cyan, System.Windows.Media.Colors.Yellow, System.Windows.Media.Colors.Red)
-        {
-        }
-
-        public RangeUniformLinearPalette(params Color[] colors)
-        {
-            Colors = colors;
-        }
-
-        public Color[] Colors { get; }
 
         public event EventHandler Changed;
 
@@ -147,19 +120,6 @@ namespace DaldaRen.Controls.WPF
                 _range = value;
                 Changed?.Invoke(this, EventArgs.Empty);
             }
-        }
-
-        public Color GetColorByRange(float value)
-        {
-            double t = (value - _range.Min) / (_range.Max - _range.Min);
-            if (double.IsNaN(t))
-                return System.Windows.Media.Colors.Transparent;
-            double position = Math.Max(0, Math.Min(1, t)) * (Colors.Length - 1);
-            int i = Math.Min((int)position, Colors.Length - 2);
-            double f = position - i;
-            Color a = Colors[i], b = Colors[i + 1];
-            return Color.FromArgb((byte)(a.A + (b.A - a.A) * f), (byte)(a.R + (b.R - a.R) * f),
-                (byte)(a.G + (b.G - a.G) * f), (byte)(a.B + (b.B - a.B) * f));
         }
     }
 

@@ -1,5 +1,7 @@
-// Stand-in for the maker's DaldaRen.Controls.WPF library: a chart plotter with two line cursors
-// and a shared plot area. It holds the cursor values and plot area; nothing is drawn.
+// Stand-in for the maker's DaldaRen.Controls.WPF library: Plotter2DEx, a chart plotter with two
+// line cursors (LineCursor, CursorValueChangedEventArgs) and a shared plot area; the line graphs
+// LineGraphEx and PointBasedSqareGraph; the legend entry ShowValueLengendItem; and the text box
+// EditBox. They hold the cursor values, plot area, legend value and text; nothing is drawn.
 using System;
 using System.Windows;
 using Microsoft.Research.DynamicDataDisplay;
@@ -124,7 +126,6 @@ namespace DaldaRen.Controls.WPF
     {
         public static readonly DependencyProperty TextValueProperty = DependencyProperty.Register("TextValue", typeof(string), typeof(EditBox),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
-        public static readonly DependencyProperty IsEditingProperty = DependencyProperty.Register("IsEditing", typeof(bool), typeof(EditBox));
 
         public string TextValue
         {
@@ -132,10 +133,6 @@ namespace DaldaRen.Controls.WPF
             set { SetValue(TextValueProperty, value); }
         }
 
-        public bool IsEditing
-        {
-            get { return (bool)GetValue(IsEditingProperty); }
-            set { SetValue(IsEditingProperty, value); }
-        }
+        public bool IsEditing { get; set; }
     }
 }

@@ -10,7 +10,7 @@ using Microsoft.Research.DynamicDataDisplay.DataSources;
 
 namespace Microsoft.Research.DynamicDataDisplay
 {
-    public class LineGraph : FrameworkElement, IPlotterElement
+    public class LineGraph : FrameworkElement
     {
         public Pen LinePen { get; set; } = new Pen(Brushes.Blue, 1);
 
@@ -29,22 +29,18 @@ namespace Microsoft.Research.DynamicDataDisplay
         public IPointDataSource DataSource { get; set; }
     }
 
-    public class VerticalAxisTitle : ContentControl, IPlotterElement
+    public class VerticalAxisTitle : ContentControl
     {
     }
 
-    public class HorizontalAxisTitle : ContentControl, IPlotterElement
+    public class HorizontalAxisTitle : ContentControl
     {
     }
 }
 
 namespace Microsoft.Research.DynamicDataDisplay.Charts
 {
-    public abstract class GeneralAxis : Control, IPlotterElement
-    {
-    }
-
-    public class HorizontalAxis : GeneralAxis
+    public abstract class GeneralAxis : Control
     {
     }
 
@@ -75,7 +71,7 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
     }
 
     /// <summary>A panel whose children are placed at data coordinates.</summary>
-    public class ViewportPanel : Panel, IPlotterElement
+    public class ViewportPanel : Panel
     {
         public static readonly DependencyProperty XProperty =
             DependencyProperty.RegisterAttached("X", typeof(double), typeof(ViewportPanel), new PropertyMetadata(double.NaN));
@@ -84,9 +80,7 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
             DependencyProperty.RegisterAttached("Y", typeof(double), typeof(ViewportPanel), new PropertyMetadata(double.NaN));
 
         public static void SetX(DependencyObject element, double value) { element.SetValue(XProperty, value); }
-        public static double GetX(DependencyObject element) { return (double)element.GetValue(XProperty); }
         public static void SetY(DependencyObject element, double value) { element.SetValue(YProperty, value); }
-        public static double GetY(DependencyObject element) { return (double)element.GetValue(YProperty); }
     }
 }
 
@@ -107,25 +101,11 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Axes
 namespace Microsoft.Research.DynamicDataDisplay.Charts.Shapes
 {
     /// <summary>A line segment between two points in data coordinates.</summary>
-    public class Segment : Shape, IPlotterElement
+    public class Segment : Shape
     {
-        public static readonly DependencyProperty StartPointProperty =
-            DependencyProperty.Register("StartPoint", typeof(Point), typeof(Segment));
+        public Point StartPoint { get; set; }
 
-        public static readonly DependencyProperty EndPointProperty =
-            DependencyProperty.Register("EndPoint", typeof(Point), typeof(Segment));
-
-        public Point StartPoint
-        {
-            get { return (Point)GetValue(StartPointProperty); }
-            set { SetValue(StartPointProperty, value); }
-        }
-
-        public Point EndPoint
-        {
-            get { return (Point)GetValue(EndPointProperty); }
-            set { SetValue(EndPointProperty, value); }
-        }
+        public Point EndPoint { get; set; }
 
         protected override Geometry DefiningGeometry
         {

@@ -3,25 +3,21 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 using System.Windows;
 
 namespace Microsoft.Research.DynamicDataDisplay.DataSources
 {
+    /// <summary>The points of a line graph.</summary>
     public interface IPointDataSource
     {
-        event EventHandler DataChanged;
-
-        IEnumerable<Point> GetPoints();
     }
 
     /// <summary>
-    /// Items mapped to points by the XY mapping (points need none). DataChanged is raised on each
-    /// change of the collection, or once on ResumeUpdate for the changes made while suspended.
+    /// Items of a line. DataChanged is raised on each change of the collection, or once on
+    /// ResumeUpdate for the changes made while suspended.
     /// </summary>
     public class ObservableDataSource<T> : IPointDataSource
     {
-        Func<T, Point> _mapping;
         bool _suspended;
         bool _changedWhileSuspended;
 
@@ -40,9 +36,9 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
 
         public event EventHandler DataChanged;
 
+        /// <summary>Nothing is drawn, so the mapping of items to points is not kept.</summary>
         public void SetXYMapping(Func<T, Point> mapping)
         {
-            _mapping = mapping;
             RaiseDataChanged();
         }
 
@@ -61,11 +57,6 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
             }
         }
 
-        public IEnumerable<Point> GetPoints()
-        {
-            return _mapping != null ? Collection.Select(_mapping) : Collection.Cast<Point>();
-        }
-
         void RaiseDataChanged()
         {
             if (_suspended)
@@ -81,13 +72,5 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
         {
             return new ObservableDataSource<Point>(points);
         }
-    }
-}
-
-namespace Microsoft.Research.DynamicDataDisplay.Filters
-{
-    /// <summary>Thins the points of a line graph before they are drawn.</summary>
-    public interface IPointsFilter
-    {
     }
 }

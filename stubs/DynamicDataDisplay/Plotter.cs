@@ -15,11 +15,6 @@ using Microsoft.Research.DynamicDataDisplay.ViewportRestrictions;
 
 namespace Microsoft.Research.DynamicDataDisplay
 {
-    /// <summary>An element that a plotter holds among its children.</summary>
-    public interface IPlotterElement
-    {
-    }
-
     /// <summary>Holds its children: chart elements and any other content (titles, panels, shapes).</summary>
     [ContentProperty("Children")]
     public class Plotter : Control
@@ -54,28 +49,24 @@ namespace Microsoft.Research.DynamicDataDisplay
 
     public class ChartPlotter : Plotter2D
     {
-        public GeneralAxis MainHorizontalAxis { get; set; } = new HorizontalAxis();
+        public GeneralAxis MainHorizontalAxis { get; set; }
 
         public GeneralAxis MainVerticalAxis { get; set; } = new VerticalAxis();
 
         public bool NewLegendVisible { get; set; }
 
-        /// <summary>True between BeginLongOperation and EndLongOperation.</summary>
-        public bool IsInLongOperation { get; private set; }
-
+        /// <summary>Marks a long load; nothing is drawn, so there is no busy display to show.</summary>
         public void BeginLongOperation()
         {
-            IsInLongOperation = true;
         }
 
         public void EndLongOperation()
         {
-            IsInLongOperation = false;
         }
     }
 
     /// <summary>A plotter that shares its host plotter's horizontal axis.</summary>
-    public class InjectedPlotter : ChartPlotter, IPlotterElement
+    public class InjectedPlotter : ChartPlotter
     {
     }
 

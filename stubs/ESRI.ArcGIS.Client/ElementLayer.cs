@@ -13,10 +13,5 @@ namespace ESRI.ArcGIS.Client
         {
             element.SetValue(EnvelopeProperty, envelope);
         }
-
-        public static Envelope GetEnvelope(UIElement element)
-        {
-            return (Envelope)element.GetValue(EnvelopeProperty);
-        }
     }
 }

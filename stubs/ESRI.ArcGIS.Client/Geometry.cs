@@ -22,21 +22,11 @@ namespace ESRI.ArcGIS.Client.Geometry
         public override Envelope Extent => new Envelope(X, Y, X, Y);
     }
 
-    public class Envelope : Geometry
+    /// <summary>A map rectangle. Nothing is drawn, so nothing reads its corners.</summary>
+    public class Envelope
     {
         public Envelope(double xmin, double ymin, double xmax, double ymax)
         {
-            XMin = xmin;
-            YMin = ymin;
-            XMax = xmax;
-            YMax = ymax;
         }
-
-        public double XMin { get; set; }
-        public double YMin { get; set; }
-        public double XMax { get; set; }
-        public double YMax { get; set; }
-
-        public override Envelope Extent => this;
     }
 }

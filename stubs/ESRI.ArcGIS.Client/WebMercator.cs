@@ -8,19 +8,12 @@ namespace ESRI.ArcGIS.Client.Projection
     {
         const double EarthRadius = 6378137.0;
 
+        /// <summary>Every caller passes a MapPoint of longitude and latitude in degrees.</summary>
         public Geometry.Geometry FromGeographic(Geometry.Geometry geographic)
         {
-            if (geographic is MapPoint point)
-                return Project(point.X, point.Y);
-            Envelope e = geographic.Extent;
-            MapPoint min = Project(e.XMin, e.YMin), max = Project(e.XMax, e.YMax);
-            return new Envelope(min.X, min.Y, max.X, max.Y);
-        }
-
-        static MapPoint Project(double longitude, double latitude)
-        {
-            double x = EarthRadius * longitude * Math.PI / 180;
-            double y = EarthRadius * Math.Log(Math.Tan(Math.PI / 4 + latitude * Math.PI / 360));
+            MapPoint point = (MapPoint)geographic;
+            double x = EarthRadius * point.X * Math.PI / 180;
+            double y = EarthRadius * Math.Log(Math.Tan(Math.PI / 4 + point.Y * Math.PI / 360));
             return new MapPoint(x, y);
         }
     }

@@ -20,8 +20,8 @@ def address(lon, lat):
 
 def tianditu(query):
     post = query['postStr'][0]
-    lon = float(re.search(r"'lon'\s*:\s*(-?[\d.]+)", post).group(1))
-    lat = float(re.search(r"'lat'\s*:\s*(-?[\d.]+)", post).group(1))
+    lon = float(re.search(r"'lon'\s*:\s*(-?[\d.]+(?:[eE][-+]?\d+)?)", post).group(1))
+    lat = float(re.search(r"'lat'\s*:\s*(-?[\d.]+(?:[eE][-+]?\d+)?)", post).group(1))
     text = address(lon, lat)
     reply = {'result': {'formatted_address': text, 'location': {'lon': lon, 'lat': lat},
                         'addressComponent': {'address': text}},
