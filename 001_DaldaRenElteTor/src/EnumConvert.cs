@@ -32,7 +32,7 @@ namespace DaldaRen.ElteTor
         #endregion
 
         /// <summary>
-        /// Any value not listed returns the empty string.
+        /// Any value not listed returns its own enum name.
         /// </summary>
         public static string GetAlgrithmStringName(Algrithm method)
         {
@@ -119,6 +119,9 @@ namespace DaldaRen.ElteTor
                     break;
                 case Algrithm.HorExtCoeffParams:
                     title = Resources.txtHorExtCoeffParams;
+                    break;
+                default:
+                    title = method.ToString();
                     break;
             }
 
