@@ -12,10 +12,10 @@ namespace DaldaRen.Tools
         /// <returns></returns>
         public static DateTime GetTime(string timeStamp)
         {
-            DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)); // 当地时区                  
+            DateTime dateTimeStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc); // UTC 起点，结果再转当地时区
             long lTime = long.Parse(timeStamp + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            return dateTimeStart.Add(toNow);
+            return dateTimeStart.Add(toNow).ToLocalTime();
         }
         /// <summary>
         /// 时间转换成Unix time_t 时间戳
@@ -24,9 +24,9 @@ namespace DaldaRen.Tools
         /// <returns></returns>
         public static int ConvertDateTimeInt(DateTime time)
         {
-            DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)); // 当地时区                  
+            DateTime dateTimeStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc); // UTC 起点，time 先转 UTC
             DateTime dt = dateTimeStart;
-            return (Int32)(time - dt).TotalSeconds;
+            return (Int32)(time.ToUniversalTime() - dt).TotalSeconds;
         }
     }
 

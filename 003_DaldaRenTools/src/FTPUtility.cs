@@ -74,13 +74,14 @@ namespace DaldaRen.Tools
             StringBuilder result = new StringBuilder();
 
             Encoding encoding = Encoding.Default;
+            WebResponse response = null;
 
             try
             {
                 Connect(path);
                 _objReqFtp.Method = WRMethods;
 
-                WebResponse response = _objReqFtp.GetResponse();
+                response = _objReqFtp.GetResponse();
 
                 encoding = GetEncodingEncode(response);
 
@@ -104,6 +105,8 @@ namespace DaldaRen.Tools
             catch (Exception ex)
             {
                 LogUtility.Error( String.Format("FTPUtility GetFileList throw an exception ... {0} \r\n{1}",ex.Message,ex.StackTrace));
+                if (response != null)
+                    response.Close();
                 downloadFiles = null;
                 return downloadFiles;
                 
@@ -206,15 +209,17 @@ namespace DaldaRen.Tools
         /// <summary>
         /// fileName is appended right after the port, so it must start with "/". The file is saved
         /// under filePath by its bare name. On success errorinfo holds the local path written; on
-        /// failure it holds the reason.
+        /// failure it holds the reason, and a partly written file is deleted.
         /// </summary>
         public bool Download(string filePath, string fileName,out string errorinfo)
         {
+            string newFileName = null;
+            bool writing = false;
             try
             {
 
                 String onlyFileName = Path.GetFileName(fileName);
-                string newFileName = filePath + "\\" + onlyFileName;
+                newFileName = filePath + "\\" + onlyFileName;
 
                 // An existing local file is never overwritten; the method returns false instead.
                 if (File.Exists(newFileName))
@@ -239,6 +244,7 @@ namespace DaldaRen.Tools
 
                         readCount = ftpStream.Read(buffer, 0, bufferSize);
                        
+                        writing = true;
                         using (FileStream outputStream = new FileStream(newFileName, FileMode.Create))
                         {
                             while (readCount > 0)
@@ -259,6 +265,8 @@ namespace DaldaRen.Tools
             }
             catch(Exception ex)
             {
+                if (writing && File.Exists(newFileName))
+                    File.Delete(newFileName);
                 errorinfo = string.Format("因{0},无法下载", ex.Message);
                 return false;
             }

@@ -1,6 +1,7 @@
 using Common.Log;
 using Newtonsoft.Json;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -33,7 +34,7 @@ namespace DaldaRen.Tools
             {
                 // ak is sent as the tk service key. Longitude and latitude are placed by key name
                 // inside the postStr JSON.
-                string url = "http://api.tianditu.gov.cn/geocoder?postStr={'lon':" + location.Longitude.ToString()+ ",'lat':" + location.Latitude.ToString()+ ",'ver':1}&type=geocode&tk=" + ak;
+                string url = "http://api.tianditu.gov.cn/geocoder?postStr={'lon':" + location.Longitude.ToString(CultureInfo.InvariantCulture)+ ",'lat':" + location.Latitude.ToString(CultureInfo.InvariantCulture)+ ",'ver':1}&type=geocode&tk=" + ak;
 
                 HttpWebRequest wbRequest;
                 HttpWebResponse wbResponse = null;
@@ -66,7 +67,7 @@ namespace DaldaRen.Tools
                 }
                 catch
                 {
-
+                    decodedLocString = string.Empty;
                 }
             }
 
@@ -85,7 +86,7 @@ namespace DaldaRen.Tools
 
             if (location != null)
             {
-                string url = String.Format("http://api.map.baidu.com/reverse_geocoding/v3/?ak={0}&coordtype=wgs84ll&location={1},{2}", ak, location.Latitude,location.Longitude);
+                string url = String.Format(CultureInfo.InvariantCulture, "http://api.map.baidu.com/reverse_geocoding/v3/?ak={0}&coordtype=wgs84ll&location={1},{2}", ak, location.Latitude,location.Longitude);
 
                 HttpWebRequest wbRequest;
                 HttpWebResponse wbResponse = null;
@@ -131,7 +132,7 @@ namespace DaldaRen.Tools
 
             if (location != null)
             {
-                string url = "http://api.tianditu.gov.cn/geocoder?postStr={'lon':" + location.Longitude.ToString() + ",'lat':" + location.Latitude.ToString() + ",'ver':1}&type=geocode&tk=" + ak;
+                string url = "http://api.tianditu.gov.cn/geocoder?postStr={'lon':" + location.Longitude.ToString(CultureInfo.InvariantCulture) + ",'lat':" + location.Latitude.ToString(CultureInfo.InvariantCulture) + ",'ver':1}&type=geocode&tk=" + ak;
 
                 HttpWebRequest wbRequest;
 

@@ -51,12 +51,19 @@ namespace DaldaRen.Tools
             if (sKeyValue == null)
             {
                 sKeyValue = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mapdata");
-                regKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\VELNONIA");
-                regKey.SetValue("LocalMapPath", sKeyValue);
+                if (regKey != null)
+                    regKey.Close();
+                // Without administrator rights the default is used but not stored.
+                try
+                {
+                    regKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\VELNONIA");
+                    regKey.SetValue("LocalMapPath", sKeyValue);
+                }
+                catch (UnauthorizedAccessException) { regKey = null; }
+                catch (System.Security.SecurityException) { regKey = null; }
             }
-            // After CreateSubKey regKey is always non-null here; if the key existed but held no
-            // value, the original handle is replaced without being closed first.
-            regKey.Close();
+            if (regKey != null)
+                regKey.Close();
 
             TileLocalPath = sKeyValue;
         }
@@ -95,8 +102,9 @@ namespace DaldaRen.Tools
 
         /// <summary>
         /// The request starts immediately in the constructor: either a cache hit posted to the
-        /// dispatcher or one or two background downloads. The caller should subscribe to
-        /// RequestFinished right after construction; on a cache hit it has already fired.
+        /// dispatcher, a merge of cached layers, or one or two background downloads. The caller
+        /// should subscribe to RequestFinished right after construction; on a cache hit or a merge
+        /// it has already fired.
         /// </summary>
         public GoogleTileRequest(Action<ImageSource> onCompleteAction, MapStyle mapStyle, int col, int row, int level, Dispatcher dispatcher)
         {
@@ -167,8 +175,7 @@ namespace DaldaRen.Tools
                             string baseImageFileName = Path.Combine(TileLocalPath, string.Format("s\\{0:D}\\{1:D6}_{2:D6}.jpeg", level, row, col));
                             string poiImageFileName = Path.Combine(TileLocalPath, string.Format("p\\{0:D}\\{1:D6}_{2:D6}.jpeg", level, row, col));
                             // If both layer files already exist but the merged "h" file does not,
-                            // neither download starts, so no callback runs and IsFinished stays
-                            // false.
+                            // neither download starts and the layers are merged here.
                             if (!File.Exists(baseImageFileName))
                             {
                                 string sURLBase = string.Format("http://t0.tianditu.com/img_w/wmts?SERVICE=WMTS&request=GetTile&version=1.0.0&tk=YOUR_TIANDITU_KEY&LAYER=img&tileMatrixSet=w&style=default&format=tiles&TileMatrix={2}&TileRow={1}&TileCol={0}",
@@ -191,6 +198,8 @@ namespace DaldaRen.Tools
                                 _downloaderPOI.BackgroundDownloadFile();
                             }
 
+                            if (_downloader == null && _downloaderPOI == null)
+                                MergeCachedLayers(baseImageFileName, poiImageFileName);
                             break;
                         }
                     case MapStyle.Road:
@@ -220,6 +229,9 @@ namespace DaldaRen.Tools
                                 _downloaderPOI.CompleteCallback += RoadPOIImage_DownloadComplete;
                                 _downloaderPOI.BackgroundDownloadFile();
                             }
+
+                            if (_downloader == null && _downloaderPOI == null)
+                                MergeCachedLayers(baseImageFileName, poiImageFileName);
                             break;
                         }
                 }
@@ -358,12 +370,11 @@ namespace DaldaRen.Tools
             }
             finally
             {
-                // The layered handlers never set IsFinished, so RequestFinished is never raised
-                // for hybrid or road tiles.
                 downloadInfo.IsComplete = true;
                 if (File.Exists(downloadInfo.SavedFilePath))
                     File.Delete(downloadInfo.SavedFilePath);
             }
+            FinishWhenLayersComplete();
         }
 
         /// <summary>
@@ -421,6 +432,7 @@ namespace DaldaRen.Tools
                 if (File.Exists(downloadInfo.SavedFilePath))
                     File.Delete(downloadInfo.SavedFilePath);
             }
+            FinishWhenLayersComplete();
         }
 
         /// <summary>
@@ -479,6 +491,7 @@ namespace DaldaRen.Tools
                 if (File.Exists(downloadInfo.SavedFilePath))
                     File.Delete(downloadInfo.SavedFilePath);
             }
+            FinishWhenLayersComplete();
         }
 
         /// <summary>
@@ -537,6 +550,7 @@ namespace DaldaRen.Tools
                 if (File.Exists(downloadInfo.SavedFilePath))
                     File.Delete(downloadInfo.SavedFilePath);
             }
+            FinishWhenLayersComplete();
         }
 
         /// <summary>
@@ -585,14 +599,41 @@ namespace DaldaRen.Tools
         }
 
         /// <summary>
-        /// Only the base downloader is disposed here; _downloaderPOI is not touched.
+        /// Both layers are cached but the merged tile is not: merge them now and deliver it.
         /// </summary>
+        private void MergeCachedLayers(string baseImageFileName, string poiImageFileName)
+        {
+            if (!Directory.Exists(Path.GetDirectoryName(_localFileName)))
+                Directory.CreateDirectory(Path.GetDirectoryName(_localFileName));
+            MergePOIImage(baseImageFileName, poiImageFileName, _localFileName);
+            this._dispatcher.BeginInvoke(new Action(() => _onCompleteAction(new BitmapImage(new Uri(_localFileName)))));
+            IsFinished = true;
+        }
+
+        /// <summary>
+        /// A layered request is finished, successful or not, once every layer download it started
+        /// has completed.
+        /// </summary>
+        private void FinishWhenLayersComplete()
+        {
+            lock (this)
+            {
+                if (!IsFinished && (_downloader == null || _downloader.IsComplete) && (_downloaderPOI == null || _downloaderPOI.IsComplete))
+                    IsFinished = true;
+            }
+        }
+
         public void Dispose()
         {
             if (_downloader != null)
             {
                 _downloader.Dispose();
                 _downloader = null;
+            }
+            if (_downloaderPOI != null)
+            {
+                _downloaderPOI.Dispose();
+                _downloaderPOI = null;
             }
         }
     }

@@ -57,9 +57,9 @@ namespace DaldaRen.Tools
         /// <returns></returns>
         public static T FromXMLFile<T>(string filePath)
         {
-            // FileMode.Open throws if the file is missing; sharing ReadWrite lets other handles
-            // stay open on the file.
-            using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+            // FileMode.Open throws if the file is missing; the file is only read, so a read-only
+            // file loads too, and sharing ReadWrite lets other handles stay open on the file.
+            using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(T));
                 return (T)serializer.Deserialize(stream);

@@ -15,7 +15,7 @@ namespace DaldaRen.Tools
         [DllImport("kernel32.dll", EntryPoint = "CloseHandle", CharSet = CharSet.Auto)]
         private static extern bool CloseHandle(IntPtr handle);
 
-        [DllImport("Advapi32.DLL")]
+        [DllImport("Advapi32.DLL", SetLastError = true)]
         private static extern bool ImpersonateLoggedOnUser(IntPtr hToken);
 
         [DllImport("Advapi32.DLL")]
@@ -62,9 +62,8 @@ namespace DaldaRen.Tools
                 {
                     if (!ImpersonateLoggedOnUser(token))
                     {
-                        // GetLastWin32Error reads the code only because LogonUser declares
-                        // SetLastError = true; ImpersonateLoggedOnUser does not, so the code read
-                        // here may be unrelated to that call.
+                        // GetLastWin32Error reads this code because ImpersonateLoggedOnUser, like
+                        // LogonUser, declares SetLastError = true.
                         int errorId = Marshal.GetLastWin32Error();
                         throw new Exception("ImpersonateLoggedOnUser error;Code=" + errorId);
                     }

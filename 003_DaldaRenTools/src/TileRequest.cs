@@ -45,10 +45,19 @@ namespace DaldaRen.Tools
             if (path == null)
             {
                 path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mapdata");
-                registryKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\VELNONIA");
-                registryKey.SetValue("LocalMapPath", path);
+                if (registryKey != null)
+                    registryKey.Close();
+                // Without administrator rights the path is used but not stored.
+                try
+                {
+                    registryKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\VELNONIA");
+                    registryKey.SetValue("LocalMapPath", path);
+                }
+                catch (UnauthorizedAccessException) { registryKey = null; }
+                catch (System.Security.SecurityException) { registryKey = null; }
             }
-            registryKey.Close();
+            if (registryKey != null)
+                registryKey.Close();
 
             TileLocalPath = path;
         }
@@ -264,6 +273,8 @@ namespace DaldaRen.Tools
                                 _downloaderPOI.BackgroundDownloadFile();
                             }
 
+                            if (_downloader == null && _downloaderPOI == null)
+                                MergeCachedLayers(localBaseMapPath, localPoiMapPath);
                             break;
                         }
                     case MapStyle.Road:
@@ -294,8 +305,8 @@ namespace DaldaRen.Tools
                                     }
                                 case MapSource.Tianditu:
                                     {
-                                        string localBaseMapPath = System.IO.Path.Combine(TileLocalPath, string.Format(@"v\{0:D}\{1:D6}_{2:D6}.jpeg", level, row, col));
-                                        string localPoiMapPath = System.IO.Path.Combine(TileLocalPath, string.Format(@"c\{0:D}\{1:D6}_{2:D6}.jpeg", level, row, col));
+                                        string localBaseMapPath = System.IO.Path.Combine(subpath, string.Format(@"v\{0:D}\{1:D6}_{2:D6}.jpeg", level, row, col));
+                                        string localPoiMapPath = System.IO.Path.Combine(subpath, string.Format(@"c\{0:D}\{1:D6}_{2:D6}.jpeg", level, row, col));
 
                                         if (!System.IO.File.Exists(localBaseMapPath))
                                         {
@@ -316,6 +327,8 @@ namespace DaldaRen.Tools
                                             _downloaderPOI.CompleteCallback += RoadPOIImage_DownloadComplete;
                                             _downloaderPOI.BackgroundDownloadFile();
                                         }
+                                        if (_downloader == null && _downloaderPOI == null)
+                                            MergeCachedLayers(localBaseMapPath, localPoiMapPath);
 
                                         break;
                                     }
@@ -437,6 +450,7 @@ namespace DaldaRen.Tools
                 if (System.IO.File.Exists(downloadInfo.SavedFilePath))
                     System.IO.File.Delete(downloadInfo.SavedFilePath);
             }
+            FinishWhenLayersComplete();
         }
 
         private void HybirdPOIImage_DownloadComplete(WebDownload downloadInfo)
@@ -505,6 +519,7 @@ namespace DaldaRen.Tools
                 if (System.IO.File.Exists(downloadInfo.SavedFilePath))
                     System.IO.File.Delete(downloadInfo.SavedFilePath);
             }
+            FinishWhenLayersComplete();
         }
 
         private void RoadPOIBaseImage_DownloadComplete(WebDownload downloadInfo)
@@ -573,6 +588,7 @@ namespace DaldaRen.Tools
                 if (System.IO.File.Exists(downloadInfo.SavedFilePath))
                     System.IO.File.Delete(downloadInfo.SavedFilePath);
             }
+            FinishWhenLayersComplete();
         }
 
         private void RoadPOIImage_DownloadComplete(WebDownload downloadInfo)
@@ -641,6 +657,7 @@ namespace DaldaRen.Tools
                 if (System.IO.File.Exists(downloadInfo.SavedFilePath))
                     System.IO.File.Delete(downloadInfo.SavedFilePath);
             }
+            FinishWhenLayersComplete();
         }
 
         /// <summary>
@@ -667,6 +684,7 @@ namespace DaldaRen.Tools
 
                     bmp.Save(destImageFileName);
                 }
+                bmp.Dispose();
             }
             else
             {
@@ -677,13 +695,45 @@ namespace DaldaRen.Tools
 
                 baseImage.Save(destImageFileName);
             }
+            poiImage.Dispose();
+            baseImage.Dispose();
         }
+
+        /// <summary>
+        /// 两层均已缓存而合成瓦片缺失时，直接合成并送出.
+        /// </summary>
+        private void MergeCachedLayers(string baseImageFileName, string poiImageFileName)
+        {
+            if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(_localFileName)))
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(_localFileName));
+            MergePOIImage(baseImageFileName, poiImageFileName, _localFileName);
+            _dispatcher.BeginInvoke(new Action(() => _onCompleteAction(new System.Windows.Media.Imaging.BitmapImage(new Uri(_localFileName)))));
+            IsFinished = true;
+        }
+
+        /// <summary>
+        /// 已启动的各层下载全部结束后，请求才算完成.
+        /// </summary>
+        private void FinishWhenLayersComplete()
+        {
+            lock (this)
+            {
+                if (!IsFinished && (_downloader == null || _downloader.IsComplete) && (_downloaderPOI == null || _downloaderPOI.IsComplete))
+                    IsFinished = true;
+            }
+        }
+
         public void Dispose()
         {
             if (_downloader != null)
             {
                 _downloader.Dispose();
                 _downloader = null;
+            }
+            if (_downloaderPOI != null)
+            {
+                _downloaderPOI.Dispose();
+                _downloaderPOI = null;
             }
         }
     }

@@ -28,9 +28,8 @@ namespace DaldaRen.Tools
             string path = string.Empty;
             // The service must be registered, because the key and its ImagePath value are used
             // without a null check, so call IsServiceExisted first.
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\services\" + serviceName);
-
-            path = rk.GetValue("ImagePath").ToString();
+            using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\services\" + serviceName))
+                path = rk.GetValue("ImagePath").ToString();
 
             return path;
         }

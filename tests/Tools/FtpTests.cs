@@ -72,6 +72,10 @@ namespace Lidar.Tests.Tools
                 File.WriteAllText(Path.Combine(target, "here.dat"), "");
                 Assert.False(ftp.Download(target, "/here.dat", out error));
                 Assert.Contains("here.dat", error);
+
+                File.WriteAllText(Path.Combine(root, "cut.dat"), "range bins 7.5 m");
+                Assert.False(ftp.Download(target, "/cut.dat", out error));
+                Assert.False(File.Exists(Path.Combine(target, "cut.dat")), "a broken download leaves no part file");
             });
         }
     }
