@@ -15,29 +15,29 @@ namespace VELNONIA.OzData
 		
 		private System.DateTime _AcquiredAt;
 		
-		private float _Gas_pressure;
+		private System.Nullable<float> _Gas_pressure;
 		
-		private float _Laser_energy;
+		private System.Nullable<float> _Laser_energy;
 		
-		private float _Dev_humidity;
+		private System.Nullable<float> _Dev_humidity;
 		
-		private float _Dev_temperature;
+		private System.Nullable<float> _Dev_temperature;
 		
-		private float _Env_humidity;
+		private System.Nullable<float> _Env_humidity;
 		
-		private float _Env_temperature;
+		private System.Nullable<float> _Env_temperature;
 		
-		private float _Env_baro;
+		private System.Nullable<float> _Env_baro;
 		
-		private float _Env_wind_direction;
+		private System.Nullable<float> _Env_wind_direction;
 		
-		private float _Env_wind_speed;
+		private System.Nullable<float> _Env_wind_speed;
 		
-		private float _Cooler_temperature;
+		private System.Nullable<float> _Cooler_temperature;
 		
-		private float _Crystal_temperature;
+		private System.Nullable<float> _Crystal_temperature;
 		
-		private float _Dev_Consumption;
+		private System.Nullable<float> _Dev_Consumption;
 		
 		public Oz_running_param()
 		{
@@ -62,7 +62,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="gas_pressure", Storage="_Gas_pressure", DbType="Float")]
-		public float Gas_pressure
+		public System.Nullable<float> Gas_pressure
 		{
 			get
 			{
@@ -80,7 +80,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="laser_energy", Storage="_Laser_energy", DbType="Float")]
-		public float Laser_energy
+		public System.Nullable<float> Laser_energy
 		{
 			get
 			{
@@ -98,7 +98,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="dev_humidity", Storage="_Dev_humidity", DbType="Float")]
-		public float Dev_humidity
+		public System.Nullable<float> Dev_humidity
 		{
 			get
 			{
@@ -116,7 +116,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="dev_temperature", Storage="_Dev_temperature", DbType="Float")]
-		public float Dev_temperature
+		public System.Nullable<float> Dev_temperature
 		{
 			get
 			{
@@ -134,7 +134,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="env_humidity", Storage="_Env_humidity", DbType="Float")]
-		public float Env_humidity
+		public System.Nullable<float> Env_humidity
 		{
 			get
 			{
@@ -152,7 +152,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="env_temperature", Storage="_Env_temperature", DbType="Float")]
-		public float Env_temperature
+		public System.Nullable<float> Env_temperature
 		{
 			get
 			{
@@ -170,7 +170,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="env_baro", Storage="_Env_baro", DbType="Float")]
-		public float Env_baro
+		public System.Nullable<float> Env_baro
 		{
 			get
 			{
@@ -188,7 +188,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="env_wind_direction", Storage="_Env_wind_direction", DbType="Float")]
-		public float Env_wind_direction
+		public System.Nullable<float> Env_wind_direction
 		{
 			get
 			{
@@ -206,7 +206,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="env_wind_speed", Storage="_Env_wind_speed", DbType="Float")]
-		public float Env_wind_speed
+		public System.Nullable<float> Env_wind_speed
 		{
 			get
 			{
@@ -224,7 +224,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="cooler_temperature", Storage="_Cooler_temperature", DbType="Float")]
-		public float Cooler_temperature
+		public System.Nullable<float> Cooler_temperature
 		{
 			get
 			{
@@ -242,7 +242,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="crystal_temperature", Storage="_Crystal_temperature", DbType="Float")]
-		public float Crystal_temperature
+		public System.Nullable<float> Crystal_temperature
 		{
 			get
 			{
@@ -260,7 +260,7 @@ namespace VELNONIA.OzData
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="dev_Consumption", Storage="_Dev_Consumption", DbType="Float")]
-		public float Dev_Consumption
+		public System.Nullable<float> Dev_Consumption
 		{
 			get
 			{

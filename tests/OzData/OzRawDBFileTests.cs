@@ -81,5 +81,32 @@ namespace Lidar.Tests.OzData
                 Assert.Equal("<p/>", dev.ComputingParam);
             }
         }
+
+        [Fact]
+        public void ReadsRunningParamsWithAMissingReading()
+        {
+            string file = CreateDatabase();
+            DateTime at = new DateTime(2024, 3, 1, 12, 0, 0);
+            using (var connection = Open(file))
+            using (var db = new OzRawDBFile(connection))
+            {
+                db.Oz_running_param.InsertOnSubmit(new Oz_running_param { AcquiredAt = at, Laser_energy = 12.5f });
+                db.SubmitChanges();
+            }
+            using (var connection = Open(file))
+            using (var command = connection.CreateCommand())
+            {
+                command.CommandText = "UPDATE oz_running_param SET gas_pressure = NULL WHERE acquiredAt = @at";
+                command.Parameters.AddWithValue("@at", at);
+                Assert.Equal(1, command.ExecuteNonQuery());
+            }
+            using (var connection = Open(file))
+            using (var db = new OzRawDBFile(connection))
+            {
+                Oz_running_param row = db.Oz_running_param.Where(r => r.AcquiredAt == at).ToList().Single();
+                Assert.Equal(12.5f, row.Laser_energy);
+                Assert.Null(row.Gas_pressure);
+            }
+        }
     }
 }

@@ -13,3 +13,10 @@ CREATE TABLE oz_dev (
     devID UNIQUEIDENTIFIER NOT NULL PRIMARY KEY,
     computingParam NTEXT, devName NVARCHAR(100), comment NTEXT
 );
+CREATE TABLE oz_running_param (
+    acquiredAt DATETIME NOT NULL PRIMARY KEY,
+    gas_pressure FLOAT, laser_energy FLOAT, dev_humidity FLOAT, dev_temperature FLOAT,
+    env_humidity FLOAT, env_temperature FLOAT, env_baro FLOAT,
+    env_wind_direction FLOAT, env_wind_speed FLOAT,
+    cooler_temperature FLOAT, crystal_temperature FLOAT, dev_Consumption FLOAT
+);
