@@ -640,9 +640,9 @@ namespace DaldaRen.ElteTor
                 if (dataCollection[i].X >= e.Value)
                 {
                     double value = 0;
-                    // At the first or the last point there is no neighbour pair to compare, so
-                    // that point's value is used.
-                    if (i == dataCollection.Count - 1 || i == 0)
+                    // At the first point there is no earlier neighbour to compare, so its value
+                    // is used.
+                    if (i == 0)
                     {
                         value = dataCollection[i].Y;
                     }

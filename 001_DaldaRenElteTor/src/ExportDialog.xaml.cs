@@ -427,7 +427,7 @@ namespace DaldaRen.ElteTor {
 
         /// <summary>
         /// Switching type clears SavedPath, so a folder picked under one type has to be picked
-        /// again. The Excel type matches no case here and keeps the previous layout.
+        /// again.
         /// </summary>
         private void UpdateUIByFileType(DataLoader.ExportFileType fileType) {
             switch (fileType) {
@@ -435,8 +435,8 @@ namespace DaldaRen.ElteTor {
                 case DataLoader.ExportFileType.CsvFile:
                 case DataLoader.ExportFileType.CsvDailyFile:
                     SavedPath = null;
-                    // Clearing Text directly replaces the one-way binding with a local value, so
-                    // later SavedPath changes no longer update txtPath.
+                    // TextBox.Text binds two-way by default, so this local value goes through the
+                    // binding, which stays and shows later SavedPath changes.
                     txtPath.Text = null;
                     txtLocation.Text = "导出到目录";
                     dataTypeList.Visibility = Visibility.Visible;
@@ -456,6 +456,17 @@ namespace DaldaRen.ElteTor {
 
                     txtPath.Visibility = Visibility.Hidden;
                     txtFileName.Visibility = Visibility.Visible;
+                    break;
+                case DataLoader.ExportFileType.WholeScanExcelFile:
+                    // The Excel export writes the chosen algorithms and the comment to a folder.
+                    SavedPath = null;
+                    txtPath.Text = null;
+                    txtLocation.Text = "导出到目录";
+                    dataTypeList.Visibility = Visibility.Visible;
+                    commentPanel.Visibility = Visibility.Visible;
+
+                    txtPath.Visibility = Visibility.Visible;
+                    txtFileName.Visibility = Visibility.Hidden;
                     break;
             }
         }

@@ -152,7 +152,6 @@ namespace DaldaRen.ElteTor
         private ProgressBar _pgbUsage;
         private bool _templated = false;
         private int[] _frequencySelections = new int[] { 2000, 2500, 3000, 3500, 4000, 5000, 6000, 7000 };
-        private Random random = new Random();
         #endregion Member Variables
 
         #region Constructors
@@ -263,7 +262,10 @@ namespace DaldaRen.ElteTor
 
         private void OnPowerChanged()
         {
-            Voltage = 24.0 - random.NextDouble();
+            // A voltage reading set by the caller is kept; without one the nominal 24 V supply is
+            // used.
+            if (Voltage == 0)
+                Voltage = 24.0;
             Current = Power / Voltage;
         }
 

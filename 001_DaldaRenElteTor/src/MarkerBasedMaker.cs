@@ -87,9 +87,9 @@ namespace DaldaRen.ElteTor
 				if (collection[i].X >= e.Value)
 				{
 					double value = 0.0;
-					// At either end there is no neighbour on both sides, so the found point is
-					// shown as is, even when the cursor lies before the first point.
-					if (i == (collection.Count - 1) || i == 0)
+					// At the first point there is no earlier neighbour, so the found point is
+					// shown as is, even when the cursor lies before it.
+					if (i == 0)
 						value = collection[i].Y;
 					else
 						value = (collection[i].X - e.Value) < (e.Value - collection[i - 1].X) ? collection[i].Y : collection[i - 1].Y;

@@ -82,8 +82,9 @@ namespace DaldaRen.ElteTor
             }
 
             // Horizontal reach of the beam, e.g. Pitch 60 gives 30000 * 0.5 = 15000 m; Pitch 90
-            // gives about zero, collapsing the envelope.
-            double range = 30000 * Math.Cos(Pitch * Math.PI / 180);
+            // gives about zero, collapsing the envelope. Web Mercator stretches ground distances
+            // by 1 / cos(latitude), so the reach is scaled the same way.
+            double range = 30000 * Math.Cos(Pitch * Math.PI / 180) / Math.Cos(lat * Math.PI / 180);
 
             // ElementLayer envelopes are in Web Mercator metres, so the geographic point is
             // projected before adding the range in metres.

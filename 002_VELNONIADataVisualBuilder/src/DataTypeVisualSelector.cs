@@ -155,14 +155,11 @@ namespace VELNONIA.DataVisualBuilder
 
             SuspendChange();
 
-            // Items only get selected here, never cleared, so an item whose bit was removed from
-            // SelectedDataType stays checked.
+            // Each item is checked exactly when its bits are in SelectedDataType, so an item whose
+            // bit was removed is cleared.
             foreach (VisualDataTypeItem item in _selectorList.Items)
             {
-                if ((item.DataType & SelectedDataType) != 0)
-                {
-                    item.IsSelected = true;
-                }
+                item.IsSelected = (item.DataType & SelectedDataType) != 0;
             }
 
             ResumeChange();

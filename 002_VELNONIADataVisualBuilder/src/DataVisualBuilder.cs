@@ -122,13 +122,12 @@ namespace VELNONIA.DataVisualBuilder
             private DataVisual[ ] _makers;
             private Plotter2DEx _plot;
             /// <summary>
-            /// makers defaults to null, but every method enumerates it, so a builder without makers
-            /// throws on first use.
+            /// makers defaults to null, which gives a builder with no visuals.
             /// </summary>
             public DataVisualBuilder (Plotter2DEx plot, DataVisual[] makers=null )
             {
                 _plot = plot;
-                _makers = makers;
+                _makers = makers ?? new DataVisual[0];
             }
             public void SuspendUpdate()
             {

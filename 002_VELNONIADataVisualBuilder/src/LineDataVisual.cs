@@ -122,9 +122,9 @@ namespace VELNONIA.DataVisualBuilder
                 if ( collection[ i ].X >= e.Value )
                 {
                     double data = 0;
-                    // At the first or last point there is only one neighbour to choose from, so
-                    // that point's Y is taken.
-                    if ( i == collection.Count - 1 || i == 0 ) {
+                    // At the first point there is no earlier neighbour to choose from, so its Y is
+                    // taken.
+                    if ( i == 0 ) {
                         data = collection[ i ].Y;
                     } else {
                         // Picks the closer of the two points around the cursor; on a tie the

@@ -75,7 +75,7 @@ namespace VELNONIA.DataVisualBuilder
                 for ( int j = 0; j < collection.Count; ++j ) {
                     if ( collection[ j ].X >= e.Value ) {
                         double data = 0;
-                        if ( j == collection.Count - 1 || j == 0 ) {
+                        if ( j == 0 ) {
                             data = collection[ j ].Y;
                         } else {
                             // Same nearest-neighbour choice as the single-series visuals; ties go

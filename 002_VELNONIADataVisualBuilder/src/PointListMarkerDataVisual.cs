@@ -102,7 +102,7 @@ namespace VELNONIA.DataVisualBuilder
             for ( int i = 0; i < collection.Count; ++i ) {
                 if ( collection[ i ].X >= e.Value ) {
                     double data = 0;
-                    if ( i == collection.Count - 1 || i == 0 ) {
+                    if ( i == 0 ) {
                         data = collection[ i ].Y;
                     } else {
                         // Takes the nearer neighbour, earlier point on a tie. Example: points at X

@@ -93,11 +93,13 @@ namespace VELNONIA.DataVisualBuilder
             if (newPalette != null) newPalette.Changed += OnPalette_Changed;
 
             UpdateColors();
+            Update();
         }
 
         private void OnPalette_Changed(object sender, EventArgs e)
         {
             UpdateColors();
+            Update();
         }
         #endregion ]]]
 

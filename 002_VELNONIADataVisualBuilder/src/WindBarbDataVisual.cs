@@ -143,8 +143,8 @@ namespace VELNONIA.DataVisualBuilder
             _lstVerticalDatas.Clear();
             if (Graph.DataSource != null)
             {
-                // Fewer than two profiles yields an empty list.
-                if (Graph.DataSource.Collection.Count < 2)
+                // No profile yields an empty list.
+                if (Graph.DataSource.Collection.Count < 1)
                 {
                 }
                 else if (e.Value <= DaldaRen.Tools.Helper.ToPlotValue(Graph.DataSource.Collection[0].AcquiredAt))
@@ -190,8 +190,7 @@ namespace VELNONIA.DataVisualBuilder
                 return;
 
             _lstHorizonDatas.Clear();
-            // Starts at index 1, so the first profile never contributes.
-            for (int i = 1; i < Graph.DataSource.Collection.Count; i++)
+            for (int i = 0; i < Graph.DataSource.Collection.Count; i++)
             {
                 WindSimpleData[] data = Graph.DataSource.Collection[i].ProfileData;
 
