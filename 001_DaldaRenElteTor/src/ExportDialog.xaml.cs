@@ -434,13 +434,15 @@ namespace DaldaRen.ElteTor {
                 case DataLoader.ExportFileType.TxtFile:
                 case DataLoader.ExportFileType.CsvFile:
                 case DataLoader.ExportFileType.CsvDailyFile:
+                case DataLoader.ExportFileType.WholeScanExcelFile:
                     SavedPath = null;
                     // TextBox.Text binds two-way by default, so this local value goes through the
                     // binding, which stays and shows later SavedPath changes.
                     txtPath.Text = null;
                     txtLocation.Text = "导出到目录";
                     dataTypeList.Visibility = Visibility.Visible;
-                    commentPanel.Visibility = Visibility.Collapsed;
+                    // Of the folder types only the Excel export writes the comment.
+                    commentPanel.Visibility = fileType == DataLoader.ExportFileType.WholeScanExcelFile ? Visibility.Visible : Visibility.Collapsed;
 
                     txtPath.Visibility = Visibility.Visible;
                     // Hidden rather than Collapsed, so both boxes keep the shared grid cell and
@@ -456,17 +458,6 @@ namespace DaldaRen.ElteTor {
 
                     txtPath.Visibility = Visibility.Hidden;
                     txtFileName.Visibility = Visibility.Visible;
-                    break;
-                case DataLoader.ExportFileType.WholeScanExcelFile:
-                    // The Excel export writes the chosen algorithms and the comment to a folder.
-                    SavedPath = null;
-                    txtPath.Text = null;
-                    txtLocation.Text = "导出到目录";
-                    dataTypeList.Visibility = Visibility.Visible;
-                    commentPanel.Visibility = Visibility.Visible;
-
-                    txtPath.Visibility = Visibility.Visible;
-                    txtFileName.Visibility = Visibility.Hidden;
                     break;
             }
         }
