@@ -214,7 +214,6 @@ namespace DaldaRen.Tools
         public bool Download(string filePath, string fileName,out string errorinfo)
         {
             string newFileName = null;
-            bool writing = false;
             try
             {
 
@@ -244,7 +243,6 @@ namespace DaldaRen.Tools
 
                         readCount = ftpStream.Read(buffer, 0, bufferSize);
                        
-                        writing = true;
                         using (FileStream outputStream = new FileStream(newFileName, FileMode.Create))
                         {
                             while (readCount > 0)
@@ -265,7 +263,8 @@ namespace DaldaRen.Tools
             }
             catch(Exception ex)
             {
-                if (writing && File.Exists(newFileName))
+                // A file that existed was refused above, so a file here was written by this call.
+                if (File.Exists(newFileName))
                     File.Delete(newFileName);
                 errorinfo = string.Format("因{0},无法下载", ex.Message);
                 return false;
