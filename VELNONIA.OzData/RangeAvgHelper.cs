@@ -14,13 +14,13 @@ namespace VELNONIA.OzData
                 // Bin count rounds up, with the span and interval truncated to int first. Example:
                 // 0..1000 at 150 gives 6 full bins plus 1 partial, so 7. An interval below 1
                 // truncates to 0 and divides by zero.
-                int num = (int)(ranges[i].RangeMax - ranges[i].RangeMin) /
+                int binCount = (int)(ranges[i].RangeMax - ranges[i].RangeMin) /
                     (int)ranges[i].AvgInterval;
                 int rem = (int)(ranges[i].RangeMax - ranges[i].RangeMin) %
                     (int)ranges[i].AvgInterval;
-                if (rem != 0) num++;
+                if (rem != 0) binCount++;
                 resArr[i] = ranges[i].AvgInterval;
-                lenArr[i] = num;
+                lenArr[i] = binCount;
             }
         }
 
@@ -29,10 +29,10 @@ namespace VELNONIA.OzData
         {
             List<float> datas = new List<float>();
             List<ResolutionEx> resList =new List<ResolutionEx>();
-            int num = (int)(rangeMax - rangeMin) / (int)interval;
+            int binCount = (int)(rangeMax - rangeMin) / (int)interval;
             int rem = (int)(rangeMax - rangeMin) % (int)interval;
             int index;
-            for (index = 0; index < num; index++)
+            for (index = 0; index < binCount; index++)
             {
                 float start = rangeMin + index * interval;
                 float end = rangeMin + (index + 1) * interval;
