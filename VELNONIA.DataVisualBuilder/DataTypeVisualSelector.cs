@@ -62,7 +62,7 @@ namespace VELNONIA.DataVisualBuilder
         IDataTypeNameConvertor _nameConvertor;
 
         public static readonly DependencyProperty DataTypesProperty =
-            DependencyProperty.Register("DataTypes", typeof(VisualDataType[]), typeof(DataTypeVisualSelector), new FrameworkPropertyMetadata(null, OnAvailableAlgrithmsPropertyChanged));
+            DependencyProperty.Register("DataTypes", typeof(VisualDataType[]), typeof(DataTypeVisualSelector), new FrameworkPropertyMetadata(null, OnDataTypesPropertyChanged));
 
         static readonly DependencyProperty SelectedDataTypeProperty =
             DependencyProperty.Register("SelectedDataType", typeof(int), typeof(DataTypeVisualSelector), new PropertyMetadata(0, OnSelectedDataTypePropertyChanged));
@@ -103,7 +103,7 @@ namespace VELNONIA.DataVisualBuilder
             set { SetValue(DataTypesProperty, value); }
         }
 
-        static void OnAvailableAlgrithmsPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
+        static void OnDataTypesPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
             ((DataTypeVisualSelector)sender).OnDataTypesChanged();
         }

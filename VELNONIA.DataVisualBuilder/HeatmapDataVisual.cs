@@ -371,14 +371,14 @@ namespace VELNONIA.DataVisualBuilder
                 case GraphProjection.Vertical:
                     // This is the same sin/cos projection as the fixed-step overload, applied to
                     // each given distance instead of to a step.
-                    double oldDz = Math.Sin(pitch * Math.PI / 180);
+                    double scale = Math.Sin(pitch * Math.PI / 180);
                     for (int i = 0; i < heatmapData.Points.Length; i++)
-                        heatmapData.Points[i] = new Point(xValue, ds[i] * oldDz);
+                        heatmapData.Points[i] = new Point(xValue, ds[i] * scale);
                     break;
                 case GraphProjection.Slope:
-                    oldDz = Math.Cos(pitch * Math.PI / 180);
+                    scale = Math.Cos(pitch * Math.PI / 180);
                     for (int i = 0; i < heatmapData.Points.Length; i++)
-                        heatmapData.Points[i] = new Point(xValue, ds[i] * oldDz);
+                        heatmapData.Points[i] = new Point(xValue, ds[i] * scale);
                     break;
             }
             return heatmapData;

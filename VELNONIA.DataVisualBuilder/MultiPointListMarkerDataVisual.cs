@@ -97,26 +97,26 @@ namespace VELNONIA.DataVisualBuilder
                 (_graphs[i].DataSource as ObservableDataSource<Point>).Collection.Add ( ((Point [])data)[i] );
         }
 
-        public override void AddData ( int dataType, Binary data, double pitch, double heading, double resolution2, DateTime accquiredAt, GraphProjection prj )
+        public override void AddData ( int dataType, Binary data, double pitch, double heading, double resolution, DateTime accquiredAt, GraphProjection prj )
         {
             var values = data.ToFloatArray ();
-            var d = accquiredAt.ToPlotValue ();
+            var xValue = accquiredAt.ToPlotValue ();
             // The length check runs only in debug builds; in release a shorter array throws
             // IndexOutOfRange and a longer one has its extra values dropped.
             Debug.Assert ( values.Length == _graphs.Length );
             // All channels get the same X, so a cursor position reads one sample time across every
             // channel.
             for ( int i = 0; i < _graphs.Length; ++i )
-                ( _graphs[ i ].DataSource as ObservableDataSource<Point>).Collection.Add ( new Point ( d, values[ i ] ) );
+                ( _graphs[ i ].DataSource as ObservableDataSource<Point>).Collection.Add ( new Point ( xValue, values[ i ] ) );
         }
 
         public override void AddData ( int dataType, object data, double pitch, double heading, double resolution, DateTime accquiredAt, GraphProjection prj )
         {
             float[ ] values = ( float[ ] )data;
-            var d = accquiredAt.ToPlotValue ();
+            var xValue = accquiredAt.ToPlotValue ();
             Debug.Assert ( values.Length == _graphs.Length );
             for ( int i = 0; i < _graphs.Length; ++i )
-                (_graphs[i].DataSource as ObservableDataSource<Point>).Collection.Add ( new Point ( d, values[ i ] ) );
+                (_graphs[i].DataSource as ObservableDataSource<Point>).Collection.Add ( new Point ( xValue, values[ i ] ) );
         }
 
         public override void ClearData ( )
