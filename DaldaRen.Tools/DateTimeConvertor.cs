@@ -25,8 +25,7 @@ namespace DaldaRen.Tools
         public static int ConvertDateTimeInt(DateTime time)
         {
             DateTime dateTimeStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc); // UTC 起点，time 先转 UTC
-            DateTime dt = dateTimeStart;
-            return (Int32)(time.ToUniversalTime() - dt).TotalSeconds;
+            return (Int32)(time.ToUniversalTime() - dateTimeStart).TotalSeconds;
         }
     }
 

@@ -70,7 +70,6 @@ namespace DaldaRen.Tools
         /// </summary>
         private string[] GetFileList(string path, string WRMethods)
         {
-            string[] downloadFiles;
             StringBuilder result = new StringBuilder();
 
             Encoding encoding = Encoding.Default;
@@ -107,8 +106,7 @@ namespace DaldaRen.Tools
                 LogUtility.Error( String.Format("FTPUtility GetFileList throw an exception ... {0} \r\n{1}",ex.Message,ex.StackTrace));
                 if (response != null)
                     response.Close();
-                downloadFiles = null;
-                return downloadFiles;
+                return null;
                 
             }
         }
@@ -119,20 +117,20 @@ namespace DaldaRen.Tools
         /// </summary>
         private static Encoding GetEncodingEncode(WebResponse response)
         {
-            Encoding endcoding = Encoding.Default;
+            Encoding encoding = Encoding.Default;
             StreamReader tempreader = new StreamReader(response.GetResponseStream());
-            endcoding = tempreader.CurrentEncoding;
+            encoding = tempreader.CurrentEncoding;
 
-            if (endcoding == Encoding.UTF8)
+            if (encoding == Encoding.UTF8)
             {
-                endcoding = Encoding.UTF8;
+                encoding = Encoding.UTF8;
             }
-            else if (endcoding == Encoding.Default)
+            else if (encoding == Encoding.Default)
             {
-                endcoding = Encoding.GetEncoding("GB2312");
+                encoding = Encoding.GetEncoding("GB2312");
             }
 
-            return endcoding;
+            return encoding;
         }
 
         public string[] GetFileList(string path)
@@ -236,7 +234,6 @@ namespace DaldaRen.Tools
                 {
                     using (Stream ftpStream = ftpWebResponse.GetResponseStream())
                     {
-                        long cl = ftpWebResponse.ContentLength;
                         int bufferSize = 2048;
                         int readCount;
                         byte[] buffer = new byte[bufferSize];
@@ -308,7 +305,6 @@ namespace DaldaRen.Tools
         {
             try
             {
-                FileInfo fileInf = new FileInfo(fileName);
                 string uri = "ftp://" + _ftpIP + ":" + _ftpPort + fileName;
 
                 Connect(uri);
@@ -411,8 +407,6 @@ namespace DaldaRen.Tools
         {
             try
             {
-                FileInfo fileInf = new FileInfo(currentFilename);
-
                 string uri = "ftp://" + _ftpIP + ":" + _ftpPort + currentFilename;
 
                 Connect(uri);
@@ -450,7 +444,6 @@ namespace DaldaRen.Tools
             return GetFileList("ftp://" + _ftpIP + ":" + _ftpPort + "/" + path, WebRequestMethods.Ftp.ListDirectoryDetails);
         }
 
-        private   string _path = string.Empty;
         private string _ftpIP = string.Empty;
         private string _ftpPort = "21";
         private string _username = string.Empty;

@@ -101,19 +101,19 @@ namespace DaldaRen.Tools
         /// </summary>
         public static string GetLocationStringFormat(GeoLocation loc)
         {
-            double longitudeSecond = 60 *( loc.Longitude - (int)loc.Longitude);
-            double longitudeThrid = 60 * (longitudeSecond - (int)longitudeSecond);
-            double latitudeSecond = 60 * (loc.Latitude - (int)loc.Latitude );
-            double latitudeThird = 60 * ( latitudeSecond - (int)latitudeSecond );
+            double longitudeMinutes = 60 *( loc.Longitude - (int)loc.Longitude);
+            double longitudeSeconds = 60 * (longitudeMinutes - (int)longitudeMinutes);
+            double latitudeMinutes = 60 * (loc.Latitude - (int)loc.Latitude );
+            double latitudeSeconds = 60 * ( latitudeMinutes - (int)latitudeMinutes );
 
             return String.Format("{0:F0}°{1:F0}'{2:F0}'' {3}, {4:F0}°{5:F0}'{6:F0}'' {7}, {8}m",
                                                (int)loc.Longitude,
-                                               (int)longitudeSecond,
-                                               longitudeThrid,
+                                               (int)longitudeMinutes,
+                                               longitudeSeconds,
                                                loc.Longitude > 0 ? 'E' : 'W',
                                                (int)loc.Latitude,
-                                               (int)latitudeSecond,
-                                               latitudeThird,
+                                               (int)latitudeMinutes,
+                                               latitudeSeconds,
                                                loc.Latitude > 0 ? 'N' : 'S',
                                                loc.Altitude
                                                );

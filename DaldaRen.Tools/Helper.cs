@@ -14,16 +14,14 @@ namespace DaldaRen.Tools
         /// </summary>
         public static double ToPlotValue(this DateTime dt)
         {
-            double value = dt.Ticks / 1E10;
-            return value;
+            return dt.Ticks / 1E10;
         }
 
         public static DateTime ToDateTime(this double dValue)
         {
             // Inverse of ToPlotValue. The cast truncates toward zero, and double rounding can move
             // the result by a few ticks.
-            DateTime dt = new DateTime((long)(dValue * 1E10));
-            return dt;
+            return new DateTime((long)(dValue * 1E10));
         }
 
         /// <summary>
@@ -32,9 +30,6 @@ namespace DaldaRen.Tools
         /// </summary>
         public static Binary ToBinary(this int[] array)
         {
-            Binary newBinary = null;
-            
-            byte[] bytes;
             using (MemoryStream ms = new MemoryStream())
             {
                 using (BinaryWriter bw = new BinaryWriter(ms))
@@ -43,11 +38,9 @@ namespace DaldaRen.Tools
                         bw.Write(i);
                     // Read while the writer is still open. This works because BinaryWriter passes
                     // primitive writes straight to the stream.
-                    bytes = ms.ToArray();
-                    newBinary = bytes;
+                    return ms.ToArray();
                 }
             }
-            return newBinary;
         }
 
         public static int[] ToInt32Array(this Binary bin)
@@ -97,20 +90,15 @@ namespace DaldaRen.Tools
         /// </summary>
         public static Binary ToBinary(this double[] array)
         {
-            Binary newBinary = null;
-
-            byte[] bytes;
             using (MemoryStream ms = new MemoryStream())
             {
                 using (BinaryWriter bw = new BinaryWriter(ms))
                 {
                     foreach (double d in array)
                         bw.Write(d);
-                    bytes = ms.ToArray();
-                    newBinary = bytes;
+                    return ms.ToArray();
                 }
             }
-            return newBinary;
         }
 
         public static double[] ToDoubleArray(this Binary bin)
@@ -143,18 +131,14 @@ namespace DaldaRen.Tools
 
         public static Binary ToBinary(this double value)
         {
-            Binary newBinary = null;
-            byte[] bytes;
             using (MemoryStream ms = new MemoryStream())
             {
                 using (BinaryWriter bw = new BinaryWriter(ms))
                 {
                     bw.Write(value);
-                    bytes = ms.ToArray();
-                    newBinary = bytes;
+                    return ms.ToArray();
                 }
             }
-            return newBinary;
         }
         public static double ToDouble(this Binary bin)
         {
@@ -174,36 +158,27 @@ namespace DaldaRen.Tools
 
         public static Binary ToBinary(this float value)
         {
-            Binary newBinary = null;
-            byte[] bytes;
             using (MemoryStream ms = new MemoryStream())
             {
                 using (BinaryWriter bw = new BinaryWriter(ms))
                 {
                     bw.Write(value);
-                    bytes = ms.ToArray();
-                    newBinary = bytes;
+                    return ms.ToArray();
                 }
             }
-            return newBinary;
         }
 
         public static Binary ToBinary(this float[] array)
         {
-            Binary newBinary = null;
-
-            byte[] bytes;
             using (MemoryStream ms = new MemoryStream())
             {
                 using (BinaryWriter bw = new BinaryWriter(ms))
                 {
                     foreach (float d in array)
                         bw.Write(d);
-                    bytes = ms.ToArray();
-                    newBinary = bytes;
+                    return ms.ToArray();
                 }
             }
-            return newBinary;
         }
 
         public static float ToFloat(this Binary bin)
@@ -253,16 +228,13 @@ namespace DaldaRen.Tools
         /// </summary>
         public static int ModbusToInt(this byte[] array, int offset)
         {
-            int value = int.MaxValue;
-
             byte[] data = new byte[4];
             data[0] = array[1 + offset];
             data[1] = array[0 + offset];
             data[2] = array[3 + offset];
             data[3] = array[2 + offset];
 
-            value = BitConverter.ToInt32(data, 0);
-            return value;
+            return BitConverter.ToInt32(data, 0);
         }
 
         /// <summary>
@@ -284,16 +256,13 @@ namespace DaldaRen.Tools
         /// </summary>
         public static float ModbusToFloat(this byte[] array, int offset)
         {
-            float value = float.NaN;
-
             byte[] data = new byte[4];
             data[0] = array[1 + offset];
             data[1] = array[0 + offset];
             data[2] = array[3 + offset];
             data[3] = array[2 + offset];
 
-            value = BitConverter.ToSingle(data, 0);
-            return value;
+            return BitConverter.ToSingle(data, 0);
         }
 
         public static byte[] ModbusToByteArray(this float value)

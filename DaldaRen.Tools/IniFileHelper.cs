@@ -46,7 +46,7 @@ namespace DaldaRen.Tools
             // Values longer than the 255-character buffer come back truncated. A missing key or
             // file yields "" through the default argument.
             StringBuilder temp = new StringBuilder(255);
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, this.Path);
+            GetPrivateProfileString(Section, Key, "", temp, 255, this.Path);
             return temp.ToString();
         }
     }

@@ -4,7 +4,7 @@ namespace DaldaRen.Tools
 {
     public class LocationConvertor
     {
-        public static Double pi = 3.1415926535897932384626;
+        public static Double pi = Math.PI;
 
         public static Double a = 6378245.0;
 

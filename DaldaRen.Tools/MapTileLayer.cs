@@ -31,10 +31,10 @@ namespace DaldaRen.Tools
 
         private static void OnMapStylePropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
-            MapTileLayer thiz = (MapTileLayer)sender;
+            MapTileLayer layer = (MapTileLayer)sender;
             // GetTileSource reads this cached copy, not the dependency property.
-            thiz._layerType = (MapStyle)args.NewValue;
-            ((MapTileLayer)thiz).Refresh();
+            layer._layerType = (MapStyle)args.NewValue;
+            layer.Refresh();
         }
 
         public MapSource MapSource
@@ -49,9 +49,9 @@ namespace DaldaRen.Tools
 
         private static void OnMapSourcePropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
-            MapTileLayer thiz = (MapTileLayer)sender;
-            thiz._layerSource = (MapSource)args.NewValue;
-            ((MapTileLayer)thiz).Refresh();
+            MapTileLayer layer = (MapTileLayer)sender;
+            layer._layerSource = (MapSource)args.NewValue;
+            layer.Refresh();
         }
 
         private MapStyle _layerType;
@@ -70,7 +70,6 @@ namespace DaldaRen.Tools
             _layerType = MapStyle;
             _layerSource = MapSource;
 
-            WebMercator wm = new WebMercator();
             FullExtent = new Envelope(-cornerCoordinate, -cornerCoordinate, cornerCoordinate, cornerCoordinate) { SpatialReference = new SpatialReference(102100) };
             this.SpatialReference = new SpatialReference(102100);
 

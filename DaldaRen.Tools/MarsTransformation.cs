@@ -162,12 +162,12 @@ namespace DaldaRen.Tools
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            object strOut = null;
+            object result = null;
             if (value is GeoLocation)
             {
-                strOut = ((GeoLocation)value).ToMars();
+                result = ((GeoLocation)value).ToMars();
             }
-            return strOut;
+            return result;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -6,12 +6,12 @@ namespace DaldaRen.Tools
     {
         public static void KillProcess(string processName)
         {
-            Process[] killProcess = Process.GetProcessesByName(processName);
-            foreach (Process killpro in killProcess)
+            Process[] processes = Process.GetProcessesByName(processName);
+            foreach (Process process in processes)
             {
                 try
                 {
-                    killpro.Kill();
+                    process.Kill();
                 }
                 catch { }
             }
@@ -19,9 +19,9 @@ namespace DaldaRen.Tools
 
         public static bool ProcessIsRunning(string processName)
         {
-            Process[] killProcess = Process.GetProcessesByName(processName);
-            if (killProcess != null)
-                return killProcess.Length > 0 ? true : false;
+            Process[] processes = Process.GetProcessesByName(processName);
+            if (processes != null)
+                return processes.Length > 0;
             else
                 return false;
         }

@@ -44,7 +44,6 @@ namespace DaldaRen.Tools
             using (Stream stream = new MemoryStream(Encoding.UTF8.GetBytes(serializerString)))
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(T));
-                StreamReader reader = new StreamReader(stream);
                 return (T)serializer.Deserialize(stream);
             }
         }

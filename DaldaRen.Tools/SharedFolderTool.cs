@@ -51,7 +51,6 @@ namespace DaldaRen.Tools
         public SharedFolderTool(string username, string password, string ip)
         {
             IntPtr token = new IntPtr(0);
-            IntPtr zero = new IntPtr(0);
             try
             {
                 // Logon type 9 (NEWCREDENTIALS) keeps the local identity for local access and uses
@@ -81,11 +80,6 @@ namespace DaldaRen.Tools
                 if (token != IntPtr.Zero)
                 {
                     CloseHandle(token);
-                }
-                // zero is never reassigned, so this branch never runs.
-                if (zero != IntPtr.Zero)
-                {
-                    CloseHandle(zero);
                 }
             }
         }

@@ -27,8 +27,7 @@ namespace DaldaRen.Tools
         {
             // Milliseconds may exceed 999 or fields may be 0 if the struct was never filled; the
             // DateTime constructor then throws ArgumentOutOfRangeException. DayOfWeek is not used.
-            var result = new DateTime(Year, Month, Day, Hour, Minute, Second, Milliseconds);
-            return result;
+            return new DateTime(Year, Month, Day, Hour, Minute, Second, Milliseconds);
         }
 
     }
@@ -53,9 +52,7 @@ namespace DaldaRen.Tools
             // GetLocalTime's return value is ignored; on failure the zeroed struct makes
             // ToDateTime throw.
             GetLocalTime(ref sysTime);
-            DateTime result = sysTime.ToDateTime();
-
-            return result;
+            return sysTime.ToDateTime();
         }
 
         /// <summary>
@@ -110,9 +107,7 @@ namespace DaldaRen.Tools
                 Minute = (ushort)time.Minute,
                 Second = (ushort)time.Second
             };
-            bool bRet = SetLocalTime(ref sysTime);
-
-            return bRet;
+            return SetLocalTime(ref sysTime);
         }
     }
 }

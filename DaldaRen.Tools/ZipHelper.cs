@@ -30,27 +30,27 @@ namespace DaldaRen.Tools
             }
             // E.g. C:\in\data.txt into C:\out with no name gives C:\out\data.zip, and with name
             // "run1" gives C:\out\run1.zip.
-            string zipeFileName = string.IsNullOrEmpty(ZipedFileName) ? ZipedPath + "\\" + Path.GetFileNameWithoutExtension(FileToZip) + ".zip"
+            string zipFileName = string.IsNullOrEmpty(ZipedFileName) ? ZipedPath + "\\" + Path.GetFileNameWithoutExtension(FileToZip) + ".zip"
                                                                        : ZipedPath + "\\" + ZipedFileName + ".zip";
             // File.Create replaces any existing archive of the same name.
-            using (FileStream fileStreamIn = File.Create(zipeFileName))
+            using (FileStream zipFileStream = File.Create(zipFileName))
             {
-                using (ZipOutputStream zipOuptStream = new ZipOutputStream(fileStreamIn))
+                using (ZipOutputStream zipOutputStream = new ZipOutputStream(zipFileStream))
                 {
-                    using (FileStream fileStreamOut = new FileStream(FileToZip, FileMode.Open, FileAccess.Read))
+                    using (FileStream sourceStream = new FileStream(FileToZip, FileMode.Open, FileAccess.Read))
                     {
                         // The entry keeps only the file name, with no folder part.
-                        string fileToZip = FileToZip.Substring(FileToZip.LastIndexOf("\\") + 1);
+                        string entryName = FileToZip.Substring(FileToZip.LastIndexOf("\\") + 1);
 
-                        ZipEntry zipEntry = new ZipEntry(fileToZip);
+                        ZipEntry zipEntry = new ZipEntry(entryName);
                         if (IsEncrypt)
                         {
                             // The password must be set before PutNextEntry so that this entry is
                             // written encrypted.
-                            zipOuptStream.Password = "ZIP_PASSWORD_PLACEHOLDER";
+                            zipOutputStream.Password = "ZIP_PASSWORD_PLACEHOLDER";
                         }
-                        zipOuptStream.PutNextEntry(zipEntry);
-                        zipOuptStream.SetLevel(CompressionLevel);
+                        zipOutputStream.PutNextEntry(zipEntry);
+                        zipOutputStream.SetLevel(CompressionLevel);
                         byte[] buffer = new byte[BlockSize];
                         int size = 0;
                         try
@@ -59,22 +59,22 @@ namespace DaldaRen.Tools
                             {
                                 // The last read returns 0, writes an empty chunk and ends the
                                 // loop, so an empty file gives an empty entry.
-                                size = fileStreamOut.Read(buffer, 0, buffer.Length);
-                                zipOuptStream.Write(buffer, 0, size);
+                                size = sourceStream.Read(buffer, 0, buffer.Length);
+                                zipOutputStream.Write(buffer, 0, size);
                             } while (size > 0);
                         }
                         catch (Exception ex)
                         {
                             throw ex;
                         }
-                        fileStreamOut.Close();
+                        sourceStream.Close();
                     }
                     // Finish writes the central directory; without it the archive cannot be
                     // opened.
-                    zipOuptStream.Finish();
-                    zipOuptStream.Close();
+                    zipOutputStream.Finish();
+                    zipOutputStream.Close();
                 }
-                fileStreamIn.Close();
+                zipFileStream.Close();
             }
         }
 
@@ -91,19 +91,19 @@ namespace DaldaRen.Tools
             {
                 throw new FileNotFoundException("指定的目录: " + DirectoryToZip + " 不存在!");
             }
-            string zipeFileName = string.IsNullOrEmpty(ZipedFileName) ? ZipedPath + "\\" + new DirectoryInfo(DirectoryToZip).Name + ".zip"
+            string zipFileName = string.IsNullOrEmpty(ZipedFileName) ? ZipedPath + "\\" + new DirectoryInfo(DirectoryToZip).Name + ".zip"
                                                                       : ZipedPath + "\\" + ZipedFileName + ".zip";
-            using (FileStream fileStreamIn = File.Create(zipeFileName))
+            using (FileStream zipFileStream = File.Create(zipFileName))
             {
-                using (ZipOutputStream zipOuptStream = new ZipOutputStream(fileStreamIn))
+                using (ZipOutputStream zipOutputStream = new ZipOutputStream(zipFileStream))
                 {
                     if (IsEncrypt)
                     {
-                        zipOuptStream.Password = "ZIP_PASSWORD_PLACEHOLDER";
+                        zipOutputStream.Password = "ZIP_PASSWORD_PLACEHOLDER";
                     }
                     // An empty prefix keeps entry names relative to DirectoryToZip; disposing the
                     // stream finishes the archive.
-                    ZipSetp(DirectoryToZip, zipOuptStream, "");
+                    ZipDirectoryEntries(DirectoryToZip, zipOutputStream, "");
                 }
             }
         }
@@ -112,7 +112,7 @@ namespace DaldaRen.Tools
         /// Adds every file below strDirectory, prefixing entry names with parentPath, e.g.
         /// "sub\inner\a.txt"; empty folders add no entry.
         /// </summary>
-        private static void ZipSetp(string strDirectory, ZipOutputStream s, string parentPath)
+        private static void ZipDirectoryEntries(string strDirectory, ZipOutputStream s, string parentPath)
         {
             // The trailing separator lets strDirectory + "Log" equal the full path of a direct
             // child folder named Log.
@@ -137,7 +137,7 @@ namespace DaldaRen.Tools
                     // The prefix grows by one folder per level: "" then "sub\" then "sub\inner\".
                     pPath += file.Substring(file.LastIndexOf("\\") + 1);
                     pPath += "\\";
-                    ZipSetp(file, s, pPath);
+                    ZipDirectoryEntries(file, s, pPath);
                 }
 
                 else // 否则直接压缩文件
@@ -200,31 +200,30 @@ namespace DaldaRen.Tools
                 while ((theEntry = zipInputStream.GetNextEntry()) != null)
                 {
 
-                    string fileName = "";
-                    string pathToZip = "";
-                    pathToZip = theEntry.Name;
+                    string directoryName = "";
+                    string entryName = theEntry.Name;
 
                     // Entry "sub/a.txt" gives "sub\" and "a.txt"; a folder entry "dir/" gives
                     // "dir\" and an empty file name.
-                    if (pathToZip != "")
-                        fileName = Path.GetDirectoryName(pathToZip) + "\\";
+                    if (entryName != "")
+                        directoryName = Path.GetDirectoryName(entryName) + "\\";
 
-                    string fileToZip = Path.GetFileName(pathToZip);
+                    string entryFileName = Path.GetFileName(entryName);
                     // Entries that resolve outside the target, e.g. "..\x.txt", are skipped, for
                     // the folder here and for the file below.
-                    if (!IsUnderDirectory(targetFullPath, TargetDirectory + fileName))
+                    if (!IsUnderDirectory(targetFullPath, TargetDirectory + directoryName))
                         continue;
-                    Directory.CreateDirectory(TargetDirectory + fileName); //生成解压目录
-                    if (fileToZip != "")  //解压出来可能是空目录
+                    Directory.CreateDirectory(TargetDirectory + directoryName); //生成解压目录
+                    if (entryFileName != "")  //解压出来可能是空目录
                     {
-                        if (!IsUnderDirectory(targetFullPath, TargetDirectory + fileName + fileToZip))
+                        if (!IsUnderDirectory(targetFullPath, TargetDirectory + directoryName + entryFileName))
                             continue;
 
                         // An existing file is replaced only when OverWrite is true; a new file is
                         // always written.
-                        if ((File.Exists(TargetDirectory + fileName + fileToZip)) & OverWrite || (!File.Exists(TargetDirectory + fileName + fileToZip)))
+                        if ((File.Exists(TargetDirectory + directoryName + entryFileName)) & OverWrite || (!File.Exists(TargetDirectory + directoryName + entryFileName)))
                         {
-                            using (FileStream streamWriter = File.Create(TargetDirectory + fileName + fileToZip))
+                            using (FileStream streamWriter = File.Create(TargetDirectory + directoryName + entryFileName))
                             {
 
                                 int size = 2048;
