@@ -31,7 +31,7 @@ namespace DaldaRen.ElteTor
         private Heatmap _heatmap;
 
         //算法值显示格式化字符串
-        private string _layserValueStringFormat;
+        private string _layerValueStringFormat;
 
         //最后一次执行的测量光标数值
         private double _lastDataCursorValue = double.NaN;
@@ -44,14 +44,14 @@ namespace DaldaRen.ElteTor
         /// 初始化类
         /// </summary>
         /// <param name="algrithm"></param>
-        /// <param name="layserValueStringFormat"></param>
+        /// <param name="layerValueStringFormat"></param>
         /// <param name="range"></param>
-        public HeatmapBasedMaker(Algrithm algrithm, string layserValueStringFormat, Range<double>? range = null)
+        public HeatmapBasedMaker(Algrithm algrithm, string layerValueStringFormat, Range<double>? range = null)
             : base(algrithm)
         {
             // The format string is applied with string.Format to a single double, so it must refer
             // to argument {0} only.
-            _layserValueStringFormat = layserValueStringFormat;
+            _layerValueStringFormat = layerValueStringFormat;
             _defaultRange = range;
             _lineDetail = new LineGraphEx()
             {
@@ -383,7 +383,7 @@ namespace DaldaRen.ElteTor
             // Setting Value on the legend item updates the text shown next to the layer's name;
             // NaN values are shown as an empty string.
             ShowValueLengendItem showValueLengendItem = (ShowValueLengendItem)NewLegend.GetDescription(this._lineLayer);
-            showValueLengendItem.Value = foundIndex != -1 && !double.IsNaN(dataLayer.Collection[foundIndex].Y) ? string.Format(_layserValueStringFormat, dataLayer.Collection[foundIndex].Y) : "";
+            showValueLengendItem.Value = foundIndex != -1 && !double.IsNaN(dataLayer.Collection[foundIndex].Y) ? string.Format(_layerValueStringFormat, dataLayer.Collection[foundIndex].Y) : "";
         }
         #endregion
 

@@ -13,15 +13,15 @@ namespace DaldaRen.ElteTor
         {
             get 
             {
-                object the_result=null;
+                object result=null;
                 // Results is read at the same index as Algrithms, so it must be at least as long;
                 // the last match wins, and null means no match.
                 for (int i=0; i<Algrithms.Length ;i++)
                 {
                     if (method == Algrithms[i]) 
-                        the_result =  Results[i];
+                        result =  Results[i];
                 }
-                return the_result;
+                return result;
             }
         }
     }

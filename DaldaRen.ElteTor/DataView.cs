@@ -277,10 +277,10 @@ namespace DaldaRen.ElteTor
             {
                 if (_dataLoader != value)
                 {
-                    var _preLoader = _dataLoader;
+                    var oldLoader = _dataLoader;
                     _dataLoader = value;
 
-                    OnDataLoaderChanged(_preLoader, _dataLoader);
+                    OnDataLoaderChanged(oldLoader, _dataLoader);
                 }
             }
         }

@@ -314,7 +314,7 @@ namespace DaldaRen.ElteTor
             int index = ((string)value).IndexOf('º');
             string svalue = "";
             if (index != -1)
-                svalue = ((string)value).Substring(0, ((string)value).IndexOf('º'));
+                svalue = ((string)value).Substring(0, index);
             else
                 svalue = (string)value;
 
@@ -357,7 +357,7 @@ namespace DaldaRen.ElteTor
             int index = ((string)value).IndexOf('分');
             string svalue = "";
             if (index != -1)
-                svalue = ((string)value).Substring(0, ((string)value).IndexOf('分'));
+                svalue = ((string)value).Substring(0, index);
             else
                 svalue = (string)value;
 

@@ -260,8 +260,8 @@ namespace DaldaRen.ElteTor {
 
                     // Without the check box the export gets the default 300000. With it, bad text
                     // stops the export and moves focus back to the field.
-                    float rangLimitation = 300000;
-                    if (_limitRange.IsChecked == true && !float.TryParse(_rangeLimitation.Text, out rangLimitation)) {
+                    float rangeLimitation = 300000;
+                    if (_limitRange.IsChecked == true && !float.TryParse(_rangeLimitation.Text, out rangeLimitation)) {
                         MessageBox.Show("截取距离请输入数字。");
                         bgWorker_RunWorkerCompleted(null, null);
                         _rangeLimitation.Focus();
@@ -285,7 +285,7 @@ namespace DaldaRen.ElteTor {
                                 excelPath,
                                 LidarName,
                                 SelectedAlgorithms,
-                                rangLimitation,
+                                rangeLimitation,
                                 comment,
                                 (progress) => bgWorker.ReportProgress(progress));
                         }

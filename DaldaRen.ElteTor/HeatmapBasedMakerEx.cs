@@ -28,25 +28,21 @@ namespace DaldaRen.ElteTor
         private Heatmap _heatmap;
 
         //算法值显示格式化字符串
-        private string _layserValueStringFormat;
+        private string _layerValueStringFormat;
 
         //最后一次执行的测量光标数值
         private double _lastDataCursorValue = double.NaN;
-        //最后一次执行的图层显示光标数值
-        private double _lastHorizontalCursorValue = double.NaN;
-        //最后一次执行的图层数据控制线的数值
-        private double _lastlayerPlotDataCursorValue = double.NaN;
 
         /// <summary>
         /// 初始化类
         /// </summary>
         /// <param name="algrithm"></param>
-        /// <param name="layserValueStringFormat"></param>
+        /// <param name="layerValueStringFormat"></param>
         /// <param name="range"></param>
-        public HeatmapBasedMakerEx(Algrithm algrithm, string layserValueStringFormat, Range<double>? range = null)
+        public HeatmapBasedMakerEx(Algrithm algrithm, string layerValueStringFormat, Range<double>? range = null)
             : base(algrithm)
         {
-            _layserValueStringFormat = layserValueStringFormat;
+            _layerValueStringFormat = layerValueStringFormat;
             _defaultRange = range;
             _lineDetail = new LineGraphEx()
             {

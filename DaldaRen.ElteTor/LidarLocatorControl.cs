@@ -39,7 +39,6 @@ namespace DaldaRen.ElteTor
         private ComboBox _cbxScanMode;
         private TextBox _tbxPitchStart;
         private TextBox _tbxPitchEnd;
-        private bool _templated = false;
         private bool _startAngleHandleDragging = false;
         private bool _endAngleHandleDragging = false;
         private bool _newHeadingDragging = false;
@@ -80,7 +79,7 @@ namespace DaldaRen.ElteTor
         public static readonly DependencyProperty PitchToProperty = DependencyProperty.Register("PitchTo", typeof(double), typeof(LidarLocatorControl),
             new FrameworkPropertyMetadata((double)0, OnScanParamPropertyChanged));
         public static readonly DependencyProperty TotalDurationProperty = DependencyProperty.Register("TotalDuration", typeof(int), typeof(LidarLocatorControl),
-            new FrameworkPropertyMetadata((int)3600, OnScanParamPropertyChanged));
+            new FrameworkPropertyMetadata(3600, OnScanParamPropertyChanged));
         public static readonly DependencyProperty ScanIntervalProperty = DependencyProperty.Register("ScanInterval", typeof(double), typeof(LidarLocatorControl),
             new FrameworkPropertyMetadata((double)1, OnScanParamPropertyChanged));
         public static readonly DependencyProperty DetectingRangeProperty = DependencyProperty.Register("DetectingRange", typeof(double), typeof(LidarLocatorControl),
@@ -105,7 +104,6 @@ namespace DaldaRen.ElteTor
         /// </summary>
         public override void OnApplyTemplate()
         {
-            _templated = true;
             // This gives the designer preview a visible name.
             if (System.ComponentModel.DesignerProperties.GetIsInDesignMode(this))
             {

@@ -61,7 +61,7 @@ namespace DaldaRen.ElteTor
             // dragged value.
             if (_isAdjusterDragging && e.Key == Key.Escape)
             {
-                CancelAdusting();
+                CancelAdjusting();
             }
         }
 
@@ -72,7 +72,7 @@ namespace DaldaRen.ElteTor
                 e.Handled = true;
                 // Capture is released before the event is raised. The request carries NewPitch
                 // from the last MouseMove, or the previous value if the mouse never moved.
-                CancelAdusting();
+                CancelAdjusting();
                 if (NewPitchRequested != null)
                     NewPitchRequested(this,new NewPitchRequestedEventArgs(){NewPitch = NewPitch});
 
@@ -113,7 +113,7 @@ namespace DaldaRen.ElteTor
 
         }
 
-        private void CancelAdusting()
+        private void CancelAdjusting()
         {
             _isAdjusterDragging = false;
             _adjuster.ReleaseMouseCapture();

@@ -41,8 +41,8 @@ namespace DaldaRen.ElteTor
         public override void OnApplyTemplate()
         {
             var txb = Template.FindName("tbxVersion", this) as TextBlock;
-            var info = System.Reflection.Assembly.GetEntryAssembly().GetName().Version;
-            txb.Text = string.Format("V{0}.{1}.{2}", info.Major, info.Minor, info.Build);
+            var version = System.Reflection.Assembly.GetEntryAssembly().GetName().Version;
+            txb.Text = string.Format("V{0}.{1}.{2}", version.Major, version.Minor, version.Build);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace DaldaRen.ElteTor
     {
         public object Header
         {
-            get { return (object)GetValue(HeaderProperty); }
+            get { return GetValue(HeaderProperty); }
             set { SetValue(HeaderProperty, value); }
         }
 

@@ -70,10 +70,10 @@ namespace DaldaRen.ElteTor
             legendItem = new ShowValueLengendItem() { DisplayName = "大气压" };
             legendItem.SetBinding(ShowValueLengendItem.ValueProperty, new Binding("SelectedData.AtomPressure") { Source = this, StringFormat = "{0:F1}mbar" });
             NewLegend.SetDescription(_atomPressureLine, legendItem);
-            _engergyLine = new LineGraphEx() { Stroke = new SolidColorBrush(Colors.OrangeRed), StrokeThickness = 1 };
+            _energyLine = new LineGraphEx() { Stroke = new SolidColorBrush(Colors.OrangeRed), StrokeThickness = 1 };
             legendItem = new ShowValueLengendItem() { DisplayName = "激光能量" };
             legendItem.SetBinding(ShowValueLengendItem.ValueProperty, new Binding("SelectedData.Energy") { Source = this, StringFormat = "{0:F1}µJ" });
-            NewLegend.SetDescription(_engergyLine, legendItem);
+            NewLegend.SetDescription(_energyLine, legendItem);
             // A factor of 1 clips drawing exactly to the visible area rather than to an enlarged
             // margin around it.
             _temperatureChart.Viewport.ClipToBoundsEnlargeFactor = 1;
@@ -101,7 +101,7 @@ namespace DaldaRen.ElteTor
             _humidityChart.Children.Add(_insideHumidityLine);
             _humidityChart.Children.Add(_envHumidityLine);
             _atomPressureChart.Children.Add(_atomPressureLine);
-            _energyChart.Children.Add(_engergyLine);
+            _energyChart.Children.Add(_energyLine);
             // Data that arrived before the template was applied gets plotted here, because
             // OnRawDatasChanged returned early until _templated was set.
             OnRawDatasChanged();
@@ -128,7 +128,7 @@ namespace DaldaRen.ElteTor
 
         LineGraphEx _atomPressureLine;
 
-        LineGraphEx _engergyLine;
+        LineGraphEx _energyLine;
 
         /// <summary>
         /// Rebuilds every line from RawDatas; does nothing until the template has been applied.
@@ -144,7 +144,7 @@ namespace DaldaRen.ElteTor
             _insideHumidityLine.DataSource = null;
             _envHumidityLine.DataSource = null;
             _atomPressureLine.DataSource = null;
-            _engergyLine.DataSource = null;
+            _energyLine.DataSource = null;
             if (RawDatas != null && RawDatas.Collection.Count > 0)
             {
                 // Each line wraps the same collection in its own ObservableDataSource and maps it
@@ -169,8 +169,8 @@ namespace DaldaRen.ElteTor
                     (LidarRawData dt) => new System.Windows.Point(Helper.ToPlotValue(dt.AcquiredAt), dt.AtomPressure));
                 // Energy is plotted scaled by EnergyFactor, while its legend shows
                 // SelectedData.Energy without that factor.
-                _engergyLine.DataSource = new ObservableDataSource<LidarRawData>(RawDatas.Collection);
-                ((_engergyLine.DataSource as ObservableDataSource<LidarRawData>)).SetXYMapping(
+                _energyLine.DataSource = new ObservableDataSource<LidarRawData>(RawDatas.Collection);
+                ((_energyLine.DataSource as ObservableDataSource<LidarRawData>)).SetXYMapping(
                     (LidarRawData dt) => new System.Windows.Point(Helper.ToPlotValue(dt.AcquiredAt), dt.Energy * EnergyFactor));
             }
         }

@@ -21,7 +21,7 @@ namespace DaldaRen.ElteTor
              "ScanInfo",
              typeof(Scan),
              typeof(SectorDataGraph),
-             new FrameworkPropertyMetadata(null, new PropertyChangedCallback(OnScanInfoPropertyPropertyChanged)));
+             new FrameworkPropertyMetadata(null, new PropertyChangedCallback(OnScanInfoPropertyChanged)));
 
         public static readonly DependencyProperty DisplayModeProperty = DependencyProperty.Register(
             "DisplayMode",
@@ -85,7 +85,7 @@ namespace DaldaRen.ElteTor
             set { SetValue(ScanInfoProperty, value); }
         }
 
-        private static void OnScanInfoPropertyPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
+        private static void OnScanInfoPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
             (sender as SectorDataGraph).OnScanInfoChanged(args.NewValue as Scan);
         }
@@ -99,7 +99,7 @@ namespace DaldaRen.ElteTor
             _scan = scan;
             if (_scan != null)
             {
-                MapPoint centerMerPoint = _prj.FromGeographic(new MapPoint((double)_scan.Location.Longitude, (double)_scan.Location.Latitude)) as MapPoint;
+                MapPoint centerMerPoint = _prj.FromGeographic(new MapPoint(_scan.Location.Longitude, _scan.Location.Latitude)) as MapPoint;
                 _centerPoint = new Point(centerMerPoint.X, centerMerPoint.Y);
             }
 
@@ -389,10 +389,10 @@ namespace DaldaRen.ElteTor
                 {
                     // Only the horizontal component of each range is drawn on the map, scaled by
                     // the cosine of the pitch.
-                    double r = (i + 1) * horizontalResolution * Math.Cos((double)e.Pitch * Math.PI / 180);
+                    double r = (i + 1) * horizontalResolution * Math.Cos(e.Pitch * Math.PI / 180);
                     // Metre offsets become degree offsets; the longitude scale depends on
                     // latitude, the latitude scale is fixed.
-                    MapPoint p = new MapPoint(location.Longitude + r * Math.Cos(headingArc) * GeoHelper.GetOneMeterPerAngleByLatitude((double)location.Latitude),
+                    MapPoint p = new MapPoint(location.Longitude + r * Math.Cos(headingArc) * GeoHelper.GetOneMeterPerAngleByLatitude(location.Latitude),
                         location.Latitude + r * Math.Sin(headingArc) * GeoHelper.AnglePerMeter);
 
                     MapPoint mp = (MapPoint)_prj.FromGeographic(p);

@@ -37,7 +37,7 @@ namespace DaldaRen.ElteTor
 
             UseDefaultParamChanged = new RoutedUICommand();
             CommandBindings.Add(new CommandBinding(UseDefaultParamChanged,
-                new ExecutedRoutedEventHandler(ChangeUseDefaultParamExcuted)));
+                new ExecutedRoutedEventHandler(ChangeUseDefaultParamExecuted)));
 
             Loaded += new RoutedEventHandler(SetComputeParamDlg_Loaded);
         }
@@ -125,14 +125,11 @@ namespace DaldaRen.ElteTor
         /// Reads the two radio buttons named in the window's XAML. If either is missing,
         /// UseDefaultParam is left unchanged.
         /// </summary>
-        private void ChangeUseDefaultParamExcuted(object sender, ExecutedRoutedEventArgs e)
+        private void ChangeUseDefaultParamExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            RadioButton rbEnableDefaultParam = enableDefaultParams;
-            RadioButton rbDisableDefaultParam = disableDefaultParams;
-
-            if (rbEnableDefaultParam != null && rbDisableDefaultParam != null)
+            if (enableDefaultParams != null && disableDefaultParams != null)
             {
-                UseDefaultParam = rbEnableDefaultParam.IsChecked.Value;
+                UseDefaultParam = enableDefaultParams.IsChecked.Value;
             }
         }
 
