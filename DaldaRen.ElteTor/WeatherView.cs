@@ -157,30 +157,29 @@ namespace DaldaRen.ElteTor {
             this._rainLine.DataSource = null;
 		    if (this.RawDatas != null && this.RawDatas.Collection.Count != 0)
 		    {
-		        var rawDatas = this.RawDatas;
-                // All six sources wrap the same rawDatas.Collection, so each line reads one shared
+                // All six sources wrap the same RawDatas.Collection, so each line reads one shared
                 // list of samples and differs only in which field it maps to Y.
-                this._envTempLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(rawDatas.Collection);
+                this._envTempLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(this.RawDatas.Collection);
                 ((global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>)this._envTempLine.DataSource)
                     .SetXYMapping(dt => new System.Windows.Point(Helper.ToPlotValue(dt.AcquiredAt),
                                                                  float.IsNaN(dt.Temperature) ? double.NaN : dt.Temperature));
-                this._dewPointTempLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(rawDatas.Collection);
+                this._dewPointTempLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(this.RawDatas.Collection);
                 ((global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>)this._dewPointTempLine.DataSource)
                     .SetXYMapping(dt => new System.Windows.Point(Helper.ToPlotValue(dt.AcquiredAt),
                                                                  float.IsNaN(dt.DewPoint) ? double.NaN : dt.DewPoint));
-                this._envHumidityLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(rawDatas.Collection);
+                this._envHumidityLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(this.RawDatas.Collection);
                 ((global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>)this._envHumidityLine.DataSource)
                     .SetXYMapping(dt => new System.Windows.Point(Helper.ToPlotValue(dt.AcquiredAt),
                                                                  float.IsNaN(dt.Humidity) ? double.NaN : dt.Humidity));
-                this._rainLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(rawDatas.Collection);
+                this._rainLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(this.RawDatas.Collection);
                 ((global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>)this._rainLine.DataSource)
                   .SetXYMapping(dt => new System.Windows.Point(Helper.ToPlotValue(dt.AcquiredAt),
                                                               float.IsNaN(dt.RainRate) ? double.NaN : dt.RainRate));
-                this._baroLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(rawDatas.Collection);
+                this._baroLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(this.RawDatas.Collection);
                 ((global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>)this._baroLine.DataSource)
                     .SetXYMapping(dt => new System.Windows.Point(Helper.ToPlotValue(dt.AcquiredAt),
                                                                  float.IsNaN(dt.AtomPressure) ? double.NaN : dt.AtomPressure));
-                this._windSpeedLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(rawDatas.Collection);
+                this._windSpeedLine.DataSource = new global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>(this.RawDatas.Collection);
                 ((global::Microsoft.Research.DynamicDataDisplay.DataSources.ObservableDataSource<LidarRawData>)this._windSpeedLine.DataSource)
                     .SetXYMapping(dt => new System.Windows.Point(Helper.ToPlotValue(dt.AcquiredAt),
                                                                  float.IsNaN(dt.WindSpeed) ? double.NaN : dt.WindSpeed));
